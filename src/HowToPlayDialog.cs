@@ -1,0 +1,71 @@
+using RalbeVex.Public;
+using AYUI;
+using AYUI.UIFrame;
+using AYUI.Utils;
+using UnityEngine;
+using UnityEngine.UI;
+
+public class HowToPlayDialog : AY_DialogView {
+
+    [SerializeField]
+    private bool m_PreloadStreamAsset = false;
+
+    [SerializeField]
+    private Button m_PrevBtn;
+    [SerializeField]
+    private Button m_NextBtn;
+    private P_ScrollCenterOnItem scroller;
+
+    public override void OnLoad (object args)
+    {
+        base.OnLoad (args);
+        if (m_PrevBtn != null)
+        {
+            m_PrevBtn.gameObject.SetActive(false);
+            m_NextBtn.gameObject.SetActive(false);
+        }
+            
+        // With preloading on, every StreamTextureLoader below the dialog, inactive ones included,
+        // starts loading when the dialog opens.
+        if (m_PreloadStreamAsset)
+        {
+            var loaders = GetComponentsInChildren<StreamTextureLoader>(true);
+            foreach(var i in loaders) {
+                i.Load();
+            }
+        }
+    }
+
+    private void UpdateArrowBtnEnabled()
+    {
+        // Only the first and last pages change the arrows; pages in between keep the state set
+        // earlier.
+        if (scroller.GetCurrIndex() <= 0)
+        {
+            m_PrevBtn.interactable = false;
+            m_NextBtn.interactable = true;
+        }
+        else if (scroller.GetCurrIndex() >= scroller.GetItemCount() - 1)
+        {
+            m_PrevBtn.interactable = true;
+            m_NextBtn.interactable = false;
+        }
+    }
+
+    /// <summary>
+    /// t must be "prev" or "next"; any other value changes no page but still refreshes the arrows.
+    /// </summary>
+    private void OnArrowBtnClick(string t)
+    {
+        if (t == "prev")
+        {
+            scroller.DoChange(scroller.GetCurrIndex() - 1);
+        }
+        else if (t == "next")
+        {
+            scroller.DoChange(scroller.GetCurrIndex() + 1);
+        }
+
+        UpdateArrowBtnEnabled();
+    }
+}

@@ -1,0 +1,9 @@
+using RalbeVex.Public;
+using UnityEngine;
+
+/// <summary>
+/// No behavior of its own beyond the base dialog view.
+/// </summary>
+public class SizeMentionDialog : AYUI.UIFrame.AY_DialogView
+{
+}

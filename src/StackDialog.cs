@@ -1,0 +1,73 @@
+using RalbeVex.Public;
+using UnityEngine;
+using UnityEngine.UI;
+using AYUI.UIFrame;
+
+public class StackDialog : AY_DialogView
+{
+    [SerializeField]
+    bool m_PreloadStreamAsset;
+    [SerializeField]
+    Button m_PrevBtn;
+    [SerializeField]
+    Button m_NextBtn;
+
+    /// <summary>
+    /// No assignment appears in this class, so the arrow handlers depend on scroller being set.
+    /// </summary>
+    P_ScrollCenterOnItem scroller;
+
+    public override void OnLoad(object args)
+    {
+        base.OnLoad(args);
+
+        AY_ViewUtil.TransformFullParent(rectTransform);
+
+        // Both arrows start hidden on load.
+        m_PrevBtn.gameObject.SetActive(false);
+        m_NextBtn.gameObject.SetActive(false);
+        if (m_PreloadStreamAsset)
+        {
+            var loaders = GetComponentsInChildren<StreamTextureLoader>(true);
+            foreach (var loader in loaders)
+            {
+                loader.Load();
+            }
+        }
+    }
+
+    /// <summary>
+    /// Only the first and last positions change the buttons. Middle indexes keep their previous
+    /// states.
+    /// </summary>
+    void UpdateArrowBtnEnabled()
+    {
+        if (scroller.GetCurrIndex() <= 0)
+        {
+            m_PrevBtn.interactable = false;
+            m_NextBtn.interactable = true;
+        }
+        else if (scroller.GetCurrIndex() >= scroller.GetItemCount() - 1)
+        {
+            m_PrevBtn.interactable = true;
+            m_NextBtn.interactable = false;
+        }
+    }
+
+    /// <summary>
+    /// t must be "prev" or "next"; any other value only refreshes the arrows.
+    /// </summary>
+    void OnArrowBtnClick(string t)
+    {
+        if (t == "prev")
+        {
+            scroller.DoChange(scroller.GetCurrIndex() - 1);
+        }
+        else if (t == "next")
+        {
+            scroller.DoChange(scroller.GetCurrIndex() + 1);
+        }
+        UpdateArrowBtnEnabled();
+    }
+
+}
