@@ -156,11 +156,11 @@ public class FetchPuzzleDialog : AY_DialogView
     private void OpenFetchFailedBar(int errortype)
     {
         if (errortype == 0)
-            FetchFailedBar.GetComponentInChildren<Text>().text = AY_Localization.GetText("NetUnreachable");
+            FetchFailedBar.GetComponentInChildren<Text>(true).text = AY_Localization.GetText("NetUnreachable");
         else if (errortype == 1)
-            FetchFailedBar.GetComponentInChildren<Text>().text = AY_Localization.GetText("FindPuzzle4");
+            FetchFailedBar.GetComponentInChildren<Text>(true).text = AY_Localization.GetText("FindPuzzle4");
         else if (errortype == 2)
-            FetchFailedBar.GetComponentInChildren<Text>().text = AY_Localization.GetText("FindPuzzle5");
+            FetchFailedBar.GetComponentInChildren<Text>(true).text = AY_Localization.GetText("FindPuzzle5");
         // Restarting the auto-close coroutine keeps an earlier bar's timer from hiding a newly
         // shown message.
         if (failedBarCoroutine != null)

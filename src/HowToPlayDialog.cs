@@ -19,6 +19,7 @@ public class HowToPlayDialog : AY_DialogView {
     public override void OnLoad (object args)
     {
         base.OnLoad (args);
+        scroller = GetComponentInChildren<P_ScrollCenterOnItem>(true);
         if (m_PrevBtn != null)
         {
             m_PrevBtn.gameObject.SetActive(false);

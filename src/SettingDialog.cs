@@ -135,7 +135,7 @@ public class SettingDialog : AY_DialogView
         RateHelper.HandleRateBtnClicked("btn_ToAppConfig");
     }
 
-    void BtnSupport()
+    void OnBtnSupportClick()
     {
         AY_WebView.ShowSupport();
     }

@@ -13,13 +13,14 @@ public class StackDialog : AY_DialogView
     Button m_NextBtn;
 
     /// <summary>
-    /// No assignment appears in this class, so the arrow handlers depend on scroller being set.
+    /// The pager among the dialog's children, found in OnLoad.
     /// </summary>
     P_ScrollCenterOnItem scroller;
 
     public override void OnLoad(object args)
     {
         base.OnLoad(args);
+        scroller = GetComponentInChildren<P_ScrollCenterOnItem>(true);
 
         AY_ViewUtil.TransformFullParent(rectTransform);
 

@@ -1,0 +1,5 @@
+public enum CharArrayType
+{
+	Square,
+	Honeycomb
+}

@@ -1,0 +1,5 @@
+public enum CharBlockType
+{
+	Square,
+	Hexagon
+}
