@@ -63,10 +63,11 @@ public class GameHost
 		return output.ToString();
 	}
 
-	// Lets frames pass until input is no longer blocked, as a user waits for the screen.
+	// Lets frames pass until input is no longer blocked and the letters stand still, as a user
+	// waits for the screen.
 	void WaitForInput()
 	{
-		for (int i = 0; i < 600 && viewManager.inputBlocked; i++)
+		for (int i = 0; i < 600 && (viewManager.inputBlocked || viewManager.GetCurrScreen() is PlayScreenBase p && p.coreController.animating); i++)
 			EngineHost.Step(Frame);
 	}
 
@@ -119,15 +120,8 @@ public class GameHost
 		if (target == null)
 			return "no field " + field + "\n";
 		var input = target.GetComponent<InputField>();
-		var simple = target.GetComponent<SimpleInput>();
 		if (input != null)
 			input.text = text;
-		else if (simple != null)
-		{
-			simple.text = text;
-			if (simple.onValueChanged != null)
-				simple.onValueChanged(text);
-		}
 		return string.Empty;
 	}
 
@@ -136,20 +130,19 @@ public class GameHost
 		var screen = viewManager.GetCurrScreen() as PlayScreenBase;
 		if (screen == null)
 			return "not on the play screen\n";
+		var blocks = cells.Select(c => c.Split(',')).Select(rc => screen.coreController.GetCharBlock(int.Parse(rc[0]), int.Parse(rc[1]))).ToList();
+		if (blocks.Count == 0 || blocks.Contains(null))
+			return "no letter at one of " + string.Join(" ", cells) + "\n";
 		var pointer = new PointerEventData(null);
-		GameObject block = null;
-		for (int i = 0; i < cells.Length; i++)
+		for (int i = 0; i < blocks.Count; i++)
 		{
-			var rc = cells[i].Split(',');
-			block = screen.coreController.GetCharBlock(int.Parse(rc[0]), int.Parse(rc[1]));
 			if (i == 0)
-				Send<IPointerDownHandler>(block, h => h.OnPointerDown(pointer));
+				Send<IPointerDownHandler>(blocks[i], h => h.OnPointerDown(pointer));
 			else
-				Send<IPointerEnterHandler>(block, h => h.OnPointerEnter(pointer));
+				Send<IPointerEnterHandler>(blocks[i], h => h.OnPointerEnter(pointer));
 			EngineHost.Step(Frame);
 		}
-		if (block != null)
-			Send<IPointerUpHandler>(block, h => h.OnPointerUp(pointer));
+		Send<IPointerUpHandler>(blocks[blocks.Count - 1], h => h.OnPointerUp(pointer));
 		return string.Empty;
 	}
 
@@ -160,7 +153,7 @@ public class GameHost
 	}
 
 	// The screen and dialogs open, every active text of them, and on the play screen the letter
-	// map and the answer slots.
+	// map and the answer slots (in place of the board's own texts).
 	public string Show()
 	{
 		var sb = new StringBuilder(Stack() + "\n");
@@ -168,8 +161,11 @@ public class GameHost
 		{
 			sb.AppendLine(view.viewName + ":");
 			foreach (var text in view.GetComponentsInChildren<Text>())
-				if (!string.IsNullOrEmpty(text.text))
+				if (!string.IsNullOrEmpty(text.text) && text.GetComponentInParent<CoreController>() == null)
 					sb.AppendLine("  " + text.name + ": " + text.text.Replace("\n", " / "));
+			foreach (var field in view.GetComponentsInChildren<InputField>())
+				if (field.text.Length > 0)
+					sb.AppendLine("  " + field.name + ": " + field.text);
 			var play = view as PlayScreenBase;
 			if (play != null && play.coreController.levelInfo != null)
 			{

@@ -38,6 +38,7 @@ public class CoreController : MonoBehaviour {
 	public LevelTracker levelTracker { get; private set; }
 	public string pressedString { get; private set; }
 	public bool solving { get; private set; }
+	public bool animating { get { return animCo != null; } }
 
 	int n;
 	string[] words;
@@ -444,7 +445,7 @@ public class CoreController : MonoBehaviour {
 		return NextHintLetter() >= 0;
 	}
 
-	// Reveals the next letter; the level is hint-solved once hints show every letter left.
+	// Reveals the next letter (the level is hint-solved only by the solution, which is then free).
 	public bool UseHint(bool save)
 	{
 		int k = NextHintLetter();
@@ -452,7 +453,6 @@ public class CoreController : MonoBehaviour {
 			return false;
 		}
 		levelRecord.revealed[k] = true;
-		levelRecord.isHintSolved |= NextHintLetter() < 0;
 		RefreshAnswer();
 		if (save) {
 			SaveRecord();

@@ -10,6 +10,11 @@ public static class HintMgr
 	// (feedback, buyId): 0 bought or restored, 1 failed, 2 deferred.
 	public static UnityEvent<int, int> onBuyResult = new UnityEvent<int, int>();
 
+	static HintMgr()
+	{
+		AY_ItemMgr.onItemAdded += (name, n) => { if (name == "hint" && n > 0) onHintIncrease.Invoke(n); };
+	}
+
 	public static int hintCount
 	{
 		get { return AY_ItemMgr.GetItemCount("hint"); }
@@ -28,7 +33,6 @@ public static class HintMgr
 	public static void IncreaseHint(int n, int source = 0, string tag = null, int extra = 0)
 	{
 		AY_ItemMgr.AddItemCount("hint", n, true);
-		onHintIncrease.Invoke(n);
 	}
 
 	public static void DecreaseHint(int n)

@@ -43,6 +43,7 @@ public class InviteDialog : AY_DialogView
 
     private void UpdateInvitePanel()
     {
+        foreach (U_InvitePrefab p in AllInvitePrefabs) Destroy(p.gameObject);
         AllInvitePrefabs.Clear();
         AY_ViewManager.main.SetEnable();
         AY_ViewManager.SetLoadingHud(false, 8f, false);

@@ -43,7 +43,7 @@ public class LeaderBoardScreen : AY_ScreenView
 
   public void UpdateLB()
   {
-    // The list is cleared but existing row objects are not destroyed here.
+    foreach (U_LBPrefab lb in AllLBs) Destroy(lb.gameObject);
     AllLBs.Clear();
 
     AY_ViewManager.main.SetDisable();

@@ -119,7 +119,7 @@ public class Player
 	{
 		if (!AY_Data.HasKey("dailyrecorder", "FirstDay"))
 			AY_Data.SetString("dailyrecorder", "FirstDay", DateTime.Today.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture), true);
-		if (levelMgr.CurrentDailyLevel > DailyTopReachedLevel)
+		if (levelMgr.IsEffectiveDailyLevel && levelMgr.CurrentDailyLevel > DailyTopReachedLevel)
 			AY_Data.SetInt("dailyrecorder", "TopReached", levelMgr.CurrentDailyLevel, true);
 	}
 

@@ -61,6 +61,7 @@ public class QuestionnaireDialog : AY_DialogView
     public override void OnLoad(object args)
     {
         base.OnLoad(args);
+        cmplCount = 0;
 
         if (m_PreloadStreamAsset)
         {

@@ -105,11 +105,8 @@ namespace AYUI.UIFrame
 		public void PopupDialog(string name, Hashtable effect = null, object args = null)
 		{
 			var old = GetDialog(name);
-			if (old != null)
-			{
-				dialogs.Remove(old);
+			if (old != null && dialogs.Remove(old))
 				Exit(old, null, false);
-			}
 			var d = (AY_DialogView)GetView(name);
 			dialogs.Add(d);
 			Enter(d, effect, args);
@@ -142,9 +139,11 @@ namespace AYUI.UIFrame
 			CloseCurrDialog();
 		}
 
+		// An open dialog, or one still closing (its onClose listeners look it up).
 		public AY_DialogView GetDialog(string name)
 		{
-			return dialogs.Find(d => d.viewName == name);
+			AY_View v;
+			return views.TryGetValue(name, out v) && v.gameObject.activeSelf ? v as AY_DialogView : null;
 		}
 
 		public string GetCurrDialogName()
@@ -253,13 +252,14 @@ namespace AYUI.UIFrame
 				var d = v as AY_DialogView;
 				int detail = d != null ? d.closeDetail : 0;
 				v.OnUnload();
+				if (notify) d.onClose.Invoke(detail);
+				if (dialogs.Contains(d)) return;
 				v.gameObject.SetActive(false);
 				if (v.fresh)
 				{
 					views.Remove(v.viewName);
 					Destroy(v.gameObject);
 				}
-				if (notify) d.onClose.Invoke(detail);
 			});
 		}
 

@@ -61,6 +61,7 @@ namespace RalbeVex.Public
 		{
 			if (ret == 0)
 				HintMgr.IncreaseHint(GetRewardAdData()["item_count"].AsInt);
+			Debug.Log("[ads] reward video " + (ret == 0 ? "rewarded" : "not rewarded"));
 			var cb = s_RewardCallback;
 			s_RewardCallback = null;
 			provider.LoadRewardAds();

@@ -113,7 +113,9 @@ namespace RalbeVex.Public
 		const string CAT = "items";
 		public static int GetItemCount(string name) { return AY_Data.GetInt(CAT, name); }
 		public static void SetItemCount(string name, int count, bool save = false) { AY_Data.SetInt(CAT, name, count, save); }
-		public static void AddItemCount(string name, int n, bool save = false) { SetItemCount(name, GetItemCount(name) + n, save); }
+		// Raised on every add, so the game sees items that the SDK adds itself (redeem codes).
+		public static event System.Action<string, int> onItemAdded;
+		public static void AddItemCount(string name, int n, bool save = false) { SetItemCount(name, GetItemCount(name) + n, save); if (onItemAdded != null) onItemAdded(name, n); }
 	}
 
 	// The old (Corona) app kept JSON in .jsn files in its documents folder and in its cache folder.

@@ -190,7 +190,9 @@ namespace UnityEngine
             if (n == null) return t.IsValueType ? Activator.CreateInstance(t) : null;
             if (t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t))
             {
-                var g = Make(name, n as JsonObject, owner.transform, t.IsAbstract || t == typeof(GameObject) ? null : t);
+                // A string is the path from the owner to an object built before.
+                var g = n is JsonValue ? owner.transform.Find((string)n).gameObject
+                    : Make(name, n as JsonObject, owner.transform, t.IsAbstract || t == typeof(GameObject) ? null : t);
                 return t == typeof(GameObject) ? g : g.GetComponent(t);
             }
             if (typeof(Object).IsAssignableFrom(t)) return Placeholder(t, n.ToString());
