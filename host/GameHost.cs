@@ -1,8 +1,6 @@
 // The host program: it does the engine's part. It builds the scene, steps the frames and delivers
 // the user's commands (see README) to the game.
 using System;
-using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Text;
@@ -102,8 +100,7 @@ public class GameHost
 			target = grid.items[index].gameObject.transform;
 		if (target != null && target.GetComponent<IPointerClickHandler>() != null)
 		{
-			foreach (var handler in target.GetComponents<IPointerClickHandler>())
-				handler.OnPointerClick(new PointerEventData(null));
+			Send<IPointerClickHandler>(target.gameObject, h => h.OnPointerClick(new PointerEventData(null)));
 			return string.Empty;
 		}
 		var flags = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static | BindingFlags.FlattenHierarchy;
@@ -116,12 +113,10 @@ public class GameHost
 
 	string Type(string field, string text)
 	{
-		Transform target = Find(viewManager.TopView.transform, field);
-		if (target == null)
+		var input = Find(viewManager.TopView.transform, field)?.GetComponent<InputField>();
+		if (input == null)
 			return "no field " + field + "\n";
-		var input = target.GetComponent<InputField>();
-		if (input != null)
-			input.text = text;
+		input.text = text;
 		return string.Empty;
 	}
 
@@ -154,7 +149,7 @@ public class GameHost
 
 	// The screen and dialogs open, every active text of them, and on the play screen the letter
 	// map and the answer slots (in place of the board's own texts).
-	public string Show()
+	string Show()
 	{
 		var sb = new StringBuilder(Stack() + "\n");
 		foreach (var view in viewManager.GetCurrViews().Reverse())

@@ -70,7 +70,7 @@ public class CoreController : MonoBehaviour {
 
 	static bool IsEmpty(char c)
 	{
-		return c == ' ' || c == LevelInfo.HOLD_CHAR || c == LevelInfo.NULL_CHAR;
+		return c == LevelInfo.HOLD_CHAR || c == LevelInfo.NULL_CHAR;
 	}
 
 	// realSize: columns and rows from the first to the last occupied one. offset: where the
@@ -285,7 +285,6 @@ public class CoreController : MonoBehaviour {
 	internal void OnBlockUp()
 	{
 		if (pressing && acceptsInput) {
-			pressing = false;
 			levelTracker.trySwipeCount++;
 			Release();
 		}

@@ -31,16 +31,10 @@ public class Player
 		get { return GameApp.levelMgr; }
 	}
 
-	// reset starts the progress over; onDone runs when the data is ready.
+	// The game passes no reset and no callback: only the saved progress is checked.
 	public void InitData(bool reset, Action onDone)
 	{
-		if (reset)
-		{
-			TopLevel = 1;
-			SelectedLevel = 1;
-		}
 		TryFixProcess();
-		if (onDone != null) onDone();
 	}
 
 	public int TopLevel
@@ -81,7 +75,6 @@ public class Player
 	public int SelectedSubLevel
 	{
 		get { return SelectedLevel - levelMgr.packs[SelectedMainLevel - 1].firstLevel + 1; }
-		set { SelectedLevel = levelMgr.packs[SelectedMainLevel - 1].firstLevel + value - 1; }
 	}
 
 	public void TryFixProcess()
@@ -188,24 +181,15 @@ public class Player
 		AY_Data.SetString(RecordCategory(mode), id, record.ToString(), true);
 	}
 
+	// Flags only: the game reads and writes bools.
 	public T GetMeData<T>(string cat, string key, T def = default(T))
 	{
-		object d = def;
-		object v;
-		if (typeof(T) == typeof(bool)) v = AY_Data.GetBool(cat, key, (bool)d);
-		else if (typeof(T) == typeof(int)) v = AY_Data.GetInt(cat, key, (int)d);
-		else if (typeof(T) == typeof(float)) v = AY_Data.GetFloat(cat, key, (float)d);
-		else v = AY_Data.GetString(cat, key, (string)d);
-		return (T)v;
+		return (T)(object)AY_Data.GetBool(cat, key, (bool)(object)def);
 	}
 
 	public void SetMeData<T>(string cat, string key, T value)
 	{
-		object v = value;
-		if (v is bool) AY_Data.SetBool(cat, key, (bool)v, true);
-		else if (v is int) AY_Data.SetInt(cat, key, (int)v, true);
-		else if (v is float) AY_Data.SetFloat(cat, key, (float)v, true);
-		else AY_Data.SetString(cat, key, (string)v, true);
+		AY_Data.SetBool(cat, key, (bool)(object)value, true);
 	}
 
 	// Runs handler while the event isn't recorded and TopLevel has reached the event's level

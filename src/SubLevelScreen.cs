@@ -25,10 +25,7 @@ public class SubLevelScreen : AY_ScreenView {
 		var player = GameApp.player;
 		var levelMgr = GameApp.levelMgr;
 		int pack = player.SelectedMainLevel;
-		firstLevel = 1;
-		for (int i = 0; i < pack - 1; i++) {
-			firstLevel += levelMgr.packs[i].levelCount;
-		}
+		firstLevel = levelMgr.packs[pack - 1].firstLevel;
 		m_TitleText.text = levelMgr.GetMainLevelTitle(pack);
 		int count = levelMgr.packs[pack - 1].levelCount;
 		for (int i = 0; i < count; i++) {

@@ -46,7 +46,7 @@ public class AdTests
 	public void WatchAdButtonGivesTheRewardHintsAndHides()
 	{
 		if (TestGame.Isolate(this)) return;
-		var host = TestGame.Start();
+		var host = TestGame.Start(null, TestGame.AdServer());
 		string won = host.Run("tap BtnDailyLevel", "back", "swipe 1,2 0,1 1,0 0,0", "swipe 1,1 2,2 1,2 2,1 2,0", "show");
 		Assert.Contains("FinishDailyDialog", won);
 		Assert.Contains("m_HintCountText: 4", won);
@@ -98,7 +98,7 @@ public class AdTests
 	public void RewardFollowsTheListenersEvents()
 	{
 		if (TestGame.Isolate(this)) return;
-		var host = TestGame.Start();
+		var host = TestGame.Start(null, TestGame.AdServer());
 		var listener = GameObject.Find("AY_AppLovinListener");
 		Func<string, int> watch = events =>
 		{

@@ -21,8 +21,8 @@ public class DailyTests
 	public void DailyLevelsPlayOneADayFromTheFirstDay()
 	{
 		if (TestGame.Isolate(this)) return;
-		string data = TestGame.NewFolder();
-		var host = TestGame.Start(data);
+		string data = TestGame.NewFolder(), server = TestGame.AdServer();
+		var host = TestGame.Start(data, server);
 		Assert.Contains("DailyBadge: NEW", host.Run("show"));
 		Assert.Contains("[PlayGroundScreen > FinishDailyDialog]", WinDaily1(host));
 		string shown = host.Run("show");
@@ -41,7 +41,7 @@ public class DailyTests
 		// The next day: the saved first day one day earlier.
 		string file = Path.Combine(data, "dailyrecorder.json");
 		File.WriteAllText(file, File.ReadAllText(file).Replace(Day(0), Day(-1)));
-		shown = TestGame.Restart(data, null, "show", "tap BtnDailyLevel", "show");
+		shown = TestGame.Restart(data, server, "show", "tap BtnDailyLevel", "show");
 		Assert.Contains("DailyBadge: NEW", shown);
 		Assert.Contains("map 0: C A .", shown);
 	}
@@ -78,12 +78,13 @@ public class DailyTests
 		var host = TestGame.Start(data);
 		WinDaily1(host);
 		Func<double> shown = () => TimeSpan.Parse(Regex.Match(host.Run("show"), @"Next puzzle in (\d\d:\d\d:\d\d)").Groups[1].Value).TotalSeconds;
-		double left = (DateTime.Today.AddDays(1) - DateTime.Now).TotalSeconds % 86400;
-		Assert.InRange(shown(), left - 3, left + 1);
+		// The frames run faster than the clock, so the countdown falls ahead of it until a resync.
+		Func<double> left = () => (DateTime.Today.AddDays(1) - DateTime.Now).TotalSeconds % 86400;
+		Assert.InRange(shown(), left() - 6, left() + 1);
 		double before = shown();
 		host.Run("wait 5");
 		Assert.InRange(before - shown(), 4, 6);
 		host.Run("focus on");
-		Assert.InRange(before - shown(), -1, 1);
+		Assert.InRange(shown(), left() - 2, left() + 1);
 	}
 }

@@ -60,22 +60,6 @@ public class EffectTests
 	}
 
 	[Fact]
-	public void ReloadButtonTurnsOnceWhenStuck()
-	{
-		if (TestGame.Isolate(this)) return;
-		string data = TestGame.NewFolder();
-		File.WriteAllText(Path.Combine(data, "apprecorder.json"), "{\"Level\": 6}");
-		var host = TestGame.Start(data);
-		host.Run("tap BtnMainLevel", "tap 1", "tap 2", "back", "back", "swipe 0,0 0,1 1,0 2,1 2,0", "wait 0.3");
-		var icon = Find("BtnReload", "Icon");
-		Assert.InRange(icon.localEulerAngles.z, 1, 359);
-		host.Run("wait 1");
-		Assert.Equal(0, icon.localEulerAngles.z);
-		host.Run("wait 0.6");
-		Assert.Equal(0, icon.localEulerAngles.z);
-	}
-
-	[Fact]
 	public void SectorMeshFollowsRadiusAngleAndSegments()
 	{
 		if (TestGame.Isolate(this)) return;

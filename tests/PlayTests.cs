@@ -106,7 +106,9 @@ public class PlayTests
 		Assert.Contains("StuckText: No more words can be found.", shown);
 		Assert.Contains("map 2: . K M \n  answers: ____  BREAD\n", shown);
 		Assert.NotEqual(0, icon.localEulerAngles.z);
-		shown = host.Run("wait 3", "tap BtnReload", "show");
+		host.Run("wait 3");
+		Assert.Equal(0, icon.localEulerAngles.z);
+		shown = host.Run("tap BtnReload", "show");
 		Assert.DoesNotContain("StuckText", shown);
 		Assert.Contains("map 0: B R L \n  map 1: E K I \n  map 2: D A M \n  answers: ____  _____\n", shown);
 		Assert.Equal(0, icon.localEulerAngles.z);

@@ -59,6 +59,14 @@ public static class TestGame
 		return dir;
 	}
 
+	// A server folder whose remote configuration names the reward video's SDK key (any value).
+	public static string AdServer()
+	{
+		string dir = NewFolder();
+		File.WriteAllText(Path.Combine(dir, "appparams.json"), "{\"ad_applovin_id\": \"test\"}");
+		return dir;
+	}
+
 	public static GameHost Start(string dataDir = null, string serverDir = null)
 	{
 		Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir ?? NewFolder());

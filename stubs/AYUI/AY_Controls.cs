@@ -75,17 +75,15 @@ namespace AYUI
 		}
 	}
 
-	// Items in rows of m_Columns cells; an item is an object named by its caption with its icon,
+	// Items in rows of three 320-unit cells; an item is an object named by its caption with its icon,
 	// its texts (caption, description, each text of its extra, and "locked" when locked).
 	public class AY_GridView : MonoBehaviour
 	{
 		public class GridItem : MonoBehaviour, IPointerClickHandler
 		{
 			public string caption;
-			public string description;
 			public int itemIndex;
 			public bool unlocked;
-			public Hashtable extra;
 			internal AY_GridView grid;
 			internal Image image;
 
@@ -95,16 +93,14 @@ namespace AYUI
 				set { image.sprite = value; }
 			}
 
-			public bool clickable { get { return unlocked && AY_View.CanInput(this); } }
-
 			public void OnPointerClick(PointerEventData eventData)
 			{
-				if (clickable) grid.onItemPointerClick.Invoke(this);
+				if (unlocked && AY_View.CanInput(this)) grid.onItemPointerClick.Invoke(this);
 			}
 		}
 
-		public int m_Columns = 3;
-		public Vector2 m_CellSize = new Vector2(320, 320);
+		const int Columns = 3;
+		const float Cell = 320;
 		public bool autoItemEnterAnim = true;
 		public List<GridItem> items = new List<GridItem>();
 		public UnityEvent<GridItem> onItemPointerClick = new UnityEvent<GridItem>();
@@ -160,14 +156,12 @@ namespace AYUI
 			var go = new GameObject(caption);
 			go.transform.SetParent(Content, false);
 			int i = items.Count;
-			((RectTransform)go.transform).anchoredPosition = new Vector2(i % m_Columns * m_CellSize.x, -(i / m_Columns) * m_CellSize.y);
+			((RectTransform)go.transform).anchoredPosition = new Vector2(i % Columns * Cell, -(i / Columns) * Cell);
 			var item = go.AddComponent<GridItem>();
 			item.grid = this;
 			item.caption = caption;
-			item.description = description;
 			item.itemIndex = i;
 			item.unlocked = unlocked;
-			item.extra = extra;
 			item.image = Child(go, "Icon").AddComponent<Image>();
 			item.icon = icon;
 			AddText(go, "Caption", caption);
@@ -196,7 +190,7 @@ namespace AYUI
 		// Scrolls the content so that the row of item index is at the top.
 		public void ScrollTo(int index)
 		{
-			Content.anchoredPosition = new Vector2(0, Mathf.Max(0, index) / m_Columns * m_CellSize.y);
+			Content.anchoredPosition = new Vector2(0, Mathf.Max(0, index) / Columns * Cell);
 		}
 
 		public void PlayItemsEnterAnim()

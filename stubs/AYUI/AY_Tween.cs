@@ -7,7 +7,7 @@ using UnityEngine.UI;
 
 public class AY_Tween : MonoBehaviour
 {
-	public enum EaseType { linear, easeInQuad, easeOutQuad, easeInOutQuad, easeInCubic, easeOutCubic, easeInSine, easeOutSine, easeInOutSine, easeInCirc, easeOutCirc, easeInBack, easeOutBack, easeOutExpo }
+	public enum EaseType { linear, easeInCubic, easeInSine, easeOutSine, easeInCirc, easeInBack, easeOutBack, easeOutExpo }
 
 	enum Kind { Move, Scale, Value, Color, Fade }
 
@@ -46,7 +46,7 @@ public class AY_Tween : MonoBehaviour
 		t.delay = F(h, "delay", 0);
 		t.local = h["islocal"] is bool b && b;
 		object e = h["easetype"];
-		t.ease = e == null ? EaseType.easeOutExpo : e is string s ? (EaseType)Enum.Parse(typeof(EaseType), s) : (EaseType)e;
+		t.ease = e == null ? EaseType.easeOutExpo : (EaseType)e;
 		if (reverse)
 		{
 			// "From": the given values are where it starts; it goes back to the current state.
@@ -98,7 +98,7 @@ public class AY_Tween : MonoBehaviour
 			case Kind.Fade: Group.alpha = v.x; break;
 			default:
 				string m = args["onupdate"] as string;
-				if (m != null) ((args["onupdatetarget"] as GameObject) ?? gameObject).SendMessage(m, v.x);
+				if (m != null) gameObject.SendMessage(m, v.x);
 				break;
 		}
 	}
@@ -109,7 +109,7 @@ public class AY_Tween : MonoBehaviour
 		switch (kind)
 		{
 			case Kind.Move:
-			case Kind.Scale: return new Vector3(F(args, "x", v.x), F(args, "y", v.y), F(args, "z", v.z));
+			case Kind.Scale: return new Vector3(F(args, "x", v.x), F(args, "y", v.y), v.z);
 			case Kind.Color: return new Vector3(F(args, "a", v.x), 0, 0);
 			case Kind.Fade: return new Vector3(F(args, "alpha", v.x), 0, 0);
 			default: return new Vector3(F(args, "to", 0), 0, 0);
@@ -147,16 +147,10 @@ public class AY_Tween : MonoBehaviour
 		float u = t - 1;
 		switch (e)
 		{
-			case EaseType.easeInQuad: return t * t;
-			case EaseType.easeOutQuad: return 1 - u * u;
-			case EaseType.easeInOutQuad: return t < 0.5f ? 2 * t * t : 1 - 2 * u * u;
 			case EaseType.easeInCubic: return t * t * t;
-			case EaseType.easeOutCubic: return u * u * u + 1;
 			case EaseType.easeInSine: return 1 - Mathf.Cos(t * Mathf.PI / 2);
 			case EaseType.easeOutSine: return Mathf.Sin(t * Mathf.PI / 2);
-			case EaseType.easeInOutSine: return (1 - Mathf.Cos(t * Mathf.PI)) / 2;
 			case EaseType.easeInCirc: return 1 - Mathf.Sqrt(1 - t * t);
-			case EaseType.easeOutCirc: return Mathf.Sqrt(1 - u * u);
 			case EaseType.easeInBack: return t * t * ((s + 1) * t - s);
 			case EaseType.easeOutBack: return u * u * ((s + 1) * u + s) + 1;
 			case EaseType.easeOutExpo: return t >= 1 ? 1 : 1 - Mathf.Pow(2, -10 * t);

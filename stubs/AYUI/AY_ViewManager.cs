@@ -129,7 +129,7 @@ namespace AYUI.UIFrame
 
 		public void CloseCurrDialog(AY_EffectType type = AY_EffectType.Default)
 		{
-			var d = GetDialog(GetCurrDialogName());
+			var d = TopView as AY_DialogView;
 			if (d != null)
 				CloseDialog(d, type == AY_EffectType.None ? null : AY_View.GetEffectParam(currName, d.viewName, AY_View.DIALOG_CLOSE), true);
 		}

@@ -1,6 +1,5 @@
 // Stand-in for the Google Mobile Ads (AdMob) plug-in: blank ads that load a frame after their request and show when asked.
 using System;
-using System.Collections.Generic;
 using RalbeVex.Public;
 using UnityEngine;
 
@@ -13,15 +12,13 @@ namespace GoogleMobileAds.Api
 		public static readonly AdSize SmartBanner = new AdSize();
 	}
 
+	// Blank ads are the same for a test device.
 	public class AdRequest
 	{
-		public readonly List<string> TestDevices = new List<string>();
-
 		public class Builder
 		{
-			readonly AdRequest m_Request = new AdRequest();
-			public Builder AddTestDevice(string deviceId) { m_Request.TestDevices.Add(deviceId); return this; }
-			public AdRequest Build() { return m_Request; }
+			public Builder AddTestDevice(string deviceId) { return this; }
+			public AdRequest Build() { return new AdRequest(); }
 		}
 	}
 
@@ -117,11 +114,10 @@ namespace GoogleMobileAds.Api
 
 	public class InterstitialAd : BlankAd
 	{
-		IDefaultInAppPurchaseProcessor m_PurchaseProcessor;
-
 		public InterstitialAd(string adUnitId) { }
 
-		public void SetInAppPurchaseProcessor(IDefaultInAppPurchaseProcessor processor) { m_PurchaseProcessor = processor; }
+		// A blank ad offers no in-app purchase, so the processor is never asked.
+		public void SetInAppPurchaseProcessor(IDefaultInAppPurchaseProcessor processor) { }
 		public void Show() { if (IsLoaded()) ShowFullScreen("interstitial"); }
 	}
 

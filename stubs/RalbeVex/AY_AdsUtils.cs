@@ -59,8 +59,9 @@ namespace RalbeVex.Public
 
 		internal static void OnRewardAdComplete(AY_BaseRewardAds provider, int ret)
 		{
+			var data = GetRewardAdData();
 			if (ret == 0)
-				HintMgr.IncreaseHint(GetRewardAdData()["item_count"].AsInt);
+				AY_ItemMgr.AddItemCount(data["item"], data["item_count"].AsInt, true);
 			Debug.Log("[ads] reward video " + (ret == 0 ? "rewarded" : "not rewarded"));
 			var cb = s_RewardCallback;
 			s_RewardCallback = null;
@@ -99,19 +100,15 @@ namespace RalbeVex.Public
 			Debug.Log("[ads] game resumed");
 		}
 
-		public static int screenAdShowed, screenAdClicked;
-
 		static string Placement(JSONNode adData) { return adData == null ? "" : adData["placement"].Value; }
 
 		public static void RecordScreenAdShowed(JSONNode adData, string provider)
 		{
-			screenAdShowed++;
 			Debug.Log("[ads] " + provider + " screen ad shown: " + Placement(adData));
 		}
 
 		public static void RecordScreenAdClicked(JSONNode adData, string provider)
 		{
-			screenAdClicked++;
 			Debug.Log("[ads] " + provider + " screen ad clicked: " + Placement(adData));
 		}
 	}

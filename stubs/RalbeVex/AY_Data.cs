@@ -7,7 +7,7 @@ using UnityEngine;
 namespace RalbeVex.Public
 {
 	// Categories of keys. Resource categories are read from Resources and read-only; "appparams" is
-	// the server's remote configuration (GAME_SERVER_DIR/appparams.json over appcfg's "appparams");
+	// the server's remote configuration (GAME_SERVER_DIR/appparams.json; absent without it);
 	// every other category is a JSON file in the data folder, written when a setter saves.
 	public static class AY_Data
 	{
@@ -42,13 +42,7 @@ namespace RalbeVex.Public
 				return asset == null ? null : JSON.Parse(asset.text);
 			}
 			if (cat == APPPARAMS)
-			{
-				var merged = new JSONClass();
-				foreach (var src in new[] { Category("appcfg")[APPPARAMS], AY_Api.ReadServerFile("appparams.json", false) })
-					if (!(src is null))
-						foreach (string key in src.Keys) merged[key] = src[key];
-				return merged;
-			}
+				return AY_Api.ReadServerFile("appparams.json", false);
 			return ReadJsonFile(FilePath(cat));
 		}
 
@@ -81,12 +75,10 @@ namespace RalbeVex.Public
 		public static JSONNode GetJsonNode(string cat, string key) { return key == null ? Category(cat) : Category(cat)[key]; }
 
 		public static int GetInt(string cat, string key, int defaultValue = 0) { var n = Category(cat)[key]; return n == null ? defaultValue : n.AsInt; }
-		public static float GetFloat(string cat, string key, float defaultValue = 0) { var n = Category(cat)[key]; return n == null ? defaultValue : n.AsFloat; }
 		public static bool GetBool(string cat, string key, bool defaultValue = false) { var n = Category(cat)[key]; return n == null ? defaultValue : n.AsBool; }
 		public static string GetString(string cat, string key, string defaultValue = "") { var n = Category(cat)[key]; return n == null ? defaultValue : n.Value; }
 
 		public static void SetInt(string cat, string key, int value, bool save = false) { Set(cat, key, value, save); }
-		public static void SetFloat(string cat, string key, float value, bool save = false) { Set(cat, key, value, save); }
 		public static void SetBool(string cat, string key, bool value, bool save = false) { Set(cat, key, value, save); }
 		public static void SetString(string cat, string key, string value, bool save = false) { Set(cat, key, value, save); }
 	}

@@ -102,28 +102,24 @@ namespace RalbeVex.Public
 		public static void LogWarning(string tag, string message) { if (enabled) Debug.LogWarning("[" + tag + "] " + message); }
 	}
 
-	// No audio device here: the mute setting is kept, and the last sound played is remembered.
+	// No audio device here: the mute setting is kept, and a sound played goes to the SDK's debug log.
 	public static class AY_AudioMgr
 	{
-		public static string lastSound;
-
 		public static bool soundMute
 		{
 			get { return AY_Data.GetBool(AY_Data.STR_SYS, "sound_mute"); }
 			set { AY_Data.SetBool(AY_Data.STR_SYS, "sound_mute", value, true); }
 		}
 
-		public static void PlaySound(string name) { if (!soundMute) lastSound = name; }
+		public static void PlaySound(string name) { if (!soundMute) AY_DebugForAY.Log("audio", name); }
 	}
 
+	// The SDK's events (the ad adapters' "adbanner_show", ...): nothing in the game listens to them,
+	// so they go to the SDK's debug log.
 	public class AY_EventDispatcher
 	{
 		public static readonly AY_EventDispatcher Instance = new AY_EventDispatcher();
-		readonly Dictionary<string, Action<object>> m_Listeners = new Dictionary<string, Action<object>>();
-
-		public void AddListener(string evt, Action<object> cb) { Action<object> a; m_Listeners.TryGetValue(evt, out a); m_Listeners[evt] = a + cb; }
-		public void RemoveListener(string evt, Action<object> cb) { Action<object> a; if (m_Listeners.TryGetValue(evt, out a)) m_Listeners[evt] = a - cb; }
-		public void Dispatch(string evt, object arg = null) { Action<object> a; if (m_Listeners.TryGetValue(evt, out a) && a != null) a(arg); }
+		public void Dispatch(string evt, object arg = null) { AY_DebugForAY.Log("event", evt + " " + arg); }
 	}
 
 	// The Android bridge on a plain device: a phone 360 dp wide at the screen's size.

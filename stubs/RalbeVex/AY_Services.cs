@@ -109,7 +109,6 @@ namespace RalbeVex.Public
 	public static class AY_Facebook
 	{
 		public static FBFriend me = new FBFriend { fbId = "me", name = "Me" };
-		public static Dictionary<string, FBFriend> fbFriends = new Dictionary<string, FBFriend>();
 		public static Dictionary<string, FBFriend> fbInvitableFriends = new Dictionary<string, FBFriend>();
 
 		public static bool IsLoggedIn { get { return AY_Data.GetBool(AY_Data.STR_SYS, "fb_login"); } }
@@ -125,7 +124,7 @@ namespace RalbeVex.Public
 			var json = AY_Api.ReadServerFile("me.json");
 			me = json == null ? new FBFriend { fbId = "me", name = "Me" } : new FBFriend { fbId = json["id"].Value, name = json["name"].Value };
 			fbInvitableFriends.Clear();
-			fbFriends = AY_Api.ReadFriends(fbInvitableFriends).ToDictionary(f => f.fbId);
+			AY_Api.ReadFriends(fbInvitableFriends);
 		}
 
 		public static void Login(Action<bool> cb)
@@ -144,7 +143,6 @@ namespace RalbeVex.Public
 		public static void Logout()
 		{
 			AY_Data.SetBool(AY_Data.STR_SYS, "fb_login", false, true);
-			fbFriends.Clear();
 			fbInvitableFriends.Clear();
 			Debug.Log("[facebook] signed out");
 		}
@@ -188,8 +186,7 @@ namespace RalbeVex.Public
 	}
 
 	// The store's billing: products from Data/iap.json, no prices or titles, and every purchase
-	// answers unpaid (1) one frame later unless a test called SetTestPaid(true). A paid purchase
-	// removes the ads.
+	// answers unpaid (1) one frame later unless a test called SetTestPaid(true).
 	public static class AY_IAPMgr
 	{
 		static bool s_TestPaid;
@@ -219,8 +216,7 @@ namespace RalbeVex.Public
 		{
 			bool paid = s_TestPaid;
 			Debug.Log("[store] purchase " + id + (paid ? ": paid" : ": unpaid"));
-			if (paid) AY_Data.SetInt(AY_Data.STR_SYS, "is_removeads", 1, true);
-			else s_Failed[buyId] = new KeyValuePair<string, Action<int, int>>(id, onResult);
+			if (!paid) s_Failed[buyId] = new KeyValuePair<string, Action<int, int>>(id, onResult);
 			AY_Later.After(0, () => onResult(paid ? 0 : 1, buyId));
 		}
 	}

@@ -13,16 +13,15 @@ namespace SimpleJSON
 	public class JSONNode
 	{
 		public virtual JSONNode this[string key] { get { return new JSONNode(); } set { throw NotContainer(); } }
-		public virtual JSONNode this[int index] { get { return new JSONNode(); } set { throw NotContainer(); } }
+		public virtual JSONNode this[int index] { get { return new JSONNode(); } }
 		public virtual string Value { get { return ""; } }
 		public virtual int Count { get { return 0; } }
 		public virtual IEnumerable<JSONNode> Childs { get { return Enumerable.Empty<JSONNode>(); } }
 		public virtual IEnumerable<string> Keys { get { return Enumerable.Empty<string>(); } }
 		public virtual void Add(JSONNode item) { throw NotContainer(); }
-		public virtual void Add(string key, JSONNode item) { throw NotContainer(); }
 		protected virtual bool IsNull { get { return true; } }
 
-		public double AsDouble { get { double d; return double.TryParse(Value, NumberStyles.Float, CultureInfo.InvariantCulture, out d) ? d : 0; } }
+		double AsDouble { get { double d; return double.TryParse(Value, NumberStyles.Float, CultureInfo.InvariantCulture, out d) ? d : 0; } }
 		public int AsInt { get { int i; return int.TryParse(Value, NumberStyles.Integer, CultureInfo.InvariantCulture, out i) ? i : (int)AsDouble; } }
 		public float AsFloat { get { return (float)AsDouble; } }
 		public bool AsBool { get { bool b; return bool.TryParse(Value, out b) ? b : AsDouble != 0; } }
@@ -37,8 +36,6 @@ namespace SimpleJSON
 
 		public static implicit operator JSONNode(string s) { return new JSONData(s); }
 		public static implicit operator JSONNode(int n) { return new JSONData(n); }
-		public static implicit operator JSONNode(float n) { return new JSONData(n); }
-		public static implicit operator JSONNode(double n) { return new JSONData(n); }
 		public static implicit operator JSONNode(bool b) { return new JSONData(b); }
 		public static implicit operator string(JSONNode d) { return d == null ? null : d.Value; }
 
@@ -62,7 +59,6 @@ namespace SimpleJSON
 
 		public JSONData(string v) : this(v, v == null ? '0' : 's') { }
 		public JSONData(int v) : this(v.ToString(CultureInfo.InvariantCulture), 'n') { }
-		public JSONData(float v) : this(v.ToString("R", CultureInfo.InvariantCulture), 'n') { }
 		public JSONData(double v) : this(v.ToString("R", CultureInfo.InvariantCulture), 'n') { }
 		public JSONData(bool v) : this(v ? "true" : "false", 'b') { }
 		JSONData(string v, char kind) { m_Value = v; m_Kind = kind; }
@@ -86,7 +82,6 @@ namespace SimpleJSON
 		public override IEnumerable<JSONNode> Childs { get { return m_Items.Values; } }
 		public override IEnumerable<string> Keys { get { return m_Items.Keys; } }
 		public override string Value { get { return ToString(); } }
-		public override void Add(string key, JSONNode item) { this[key] = item; }
 		protected override bool IsNull { get { return false; } }
 		public override string ToString() { return "{" + string.Join(",", m_Items.Select(p => Quote(p.Key) + ":" + p.Value.ToString())) + "}"; }
 	}
@@ -95,11 +90,7 @@ namespace SimpleJSON
 	{
 		readonly List<JSONNode> m_List = new List<JSONNode>();
 
-		public override JSONNode this[int index]
-		{
-			get { return index >= 0 && index < m_List.Count ? m_List[index] : new JSONNode(); }
-			set { if (index >= 0 && index < m_List.Count) m_List[index] = value; else Add(value); }
-		}
+		public override JSONNode this[int index] { get { return index >= 0 && index < m_List.Count ? m_List[index] : new JSONNode(); } }
 		public override int Count { get { return m_List.Count; } }
 		public override IEnumerable<JSONNode> Childs { get { return m_List; } }
 		public override string Value { get { return ToString(); } }

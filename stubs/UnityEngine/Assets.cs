@@ -7,47 +7,41 @@ namespace UnityEngine
 {
     public class Texture : Object
     {
-        [SerializeField] int m_Width = 2, m_Height = 2;
-        public virtual int width { get => m_Width; set => m_Width = value; }
-        public virtual int height { get => m_Height; set => m_Height = value; }
+        public int width { get; set; }
+        public int height { get; set; }
     }
 
     public class Texture2D : Texture
     {
-        public Texture2D() { }
         public Texture2D(int width, int height) { this.width = width; this.height = height; }
     }
 
     public class Sprite : Object
     {
         public Texture2D texture { get; private set; }
-        public Rect rect { get; private set; }
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100) =>
-            new Sprite { texture = texture, rect = rect, name = texture.name };
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit) =>
+            new Sprite { texture = texture, name = texture.name };
     }
 
     public class TextAsset : Object
     {
-        public TextAsset() : this("") { }
         public TextAsset(string text) { this.text = text; }
         public string text { get; }
-        public override string ToString() => text;
     }
 
     public static class Resources
     {
         static string Root => Path.Combine(AppContext.BaseDirectory, "Resources");
 
-        public static T Load<T>(string path) where T : Object => (T)Load(path, typeof(T));
-        public static Object Load(string path, Type type)
+        public static T Load<T>(string path) where T : Object
         {
-            if (type == typeof(TextAsset))
+            if (typeof(T) == typeof(TextAsset))
             {
                 var f = new[] { ".json", ".txt" }.Select(e => Path.Combine(Root, path + e)).FirstOrDefault(File.Exists);
-                return f == null ? null : new TextAsset(File.ReadAllText(f)) { name = Path.GetFileName(path) };
+                return f == null ? null : (T)(Object)new TextAsset(File.ReadAllText(f)) { name = Path.GetFileName(path) };
             }
             // There is no art here: an asset of that kind is a blank placeholder named after its path.
-            var a = (Object)Activator.CreateInstance(type, true);
+            var a = (T)Activator.CreateInstance(typeof(T), true);
             a.name = path;
             return a;
         }
@@ -55,8 +49,8 @@ namespace UnityEngine
         public static T[] LoadAll<T>(string path) where T : Object => new T[0];
     }
 
-    public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
-    public enum RuntimePlatform { OSXEditor = 0, WindowsEditor = 7, IPhonePlayer = 8, Android = 11 }
+    public enum NetworkReachability { NotReachable, ReachableViaLocalAreaNetwork }
+    public enum RuntimePlatform { OSXEditor, WindowsEditor, Android }
 
     public static class Application
     {
@@ -72,7 +66,6 @@ namespace UnityEngine
         public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
         public static RuntimePlatform platform => RuntimePlatform.Android;
         public static int targetFrameRate { get; set; } = -1;
-        public static void OpenURL(string url) => Debug.Log("[url] open " + url);
     }
 
     public static class Screen
@@ -97,22 +90,18 @@ namespace UnityEngine
     // The device bridge: no Java side here, so calls answer the default (an object answers a blank bridge object).
     public class AndroidJavaObject
     {
-        public AndroidJavaObject(string className, params object[] args) { }
+        public AndroidJavaObject(string className) { }
         public T Call<T>(string methodName, params object[] args) =>
             typeof(T) == typeof(AndroidJavaObject) ? (T)(object)new AndroidJavaObject(methodName) : default;
     }
 
     [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
-    [AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
     public sealed class TooltipAttribute : Attribute { public TooltipAttribute(string tooltip) { } }
-    public sealed class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
-    public sealed class RangeAttribute : Attribute { public RangeAttribute(float min, float max) { } }
     public sealed class ContextMenu : Attribute { public ContextMenu(string itemName) { } }
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true, Inherited = true)]
     public sealed class RequireComponent : Attribute
     {
-        internal Type m_Type0, m_Type1;
-        public RequireComponent(Type type) { m_Type0 = type; }
-        public RequireComponent(Type type, Type type2) { m_Type0 = type; m_Type1 = type2; }
+        internal Type m_Type;
+        public RequireComponent(Type type) { m_Type = type; }
     }
 }

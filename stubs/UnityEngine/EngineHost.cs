@@ -12,21 +12,15 @@ namespace UnityEngine
         public static float time { get; internal set; }
         public static float deltaTime { get; internal set; }
         public static float unscaledTime { get; internal set; }
-        public static float unscaledDeltaTime { get; internal set; }
         public static float timeScale { get; set; } = 1;
         public static int frameCount { get; internal set; }
-        public static float fixedDeltaTime { get; set; } = 0.02f;
     }
 
-    public class YieldInstruction { }
-    public sealed class WaitForSeconds : YieldInstruction { internal float m_Seconds; public WaitForSeconds(float seconds) { m_Seconds = seconds; } }
-    public sealed class WaitForSecondsRealtime : YieldInstruction { internal float m_Seconds; public WaitForSecondsRealtime(float time) { m_Seconds = time; } }
-    public sealed class WaitForEndOfFrame : YieldInstruction { }
+    public sealed class WaitForSeconds { internal float m_Seconds; public WaitForSeconds(float seconds) { m_Seconds = seconds; } }
 
-    public sealed class Coroutine : YieldInstruction
+    public sealed class Coroutine
     {
         internal MonoBehaviour m_Owner;
-        internal IEnumerator m_Root;
         internal string m_Name;
         internal readonly Stack<IEnumerator> m_Stack = new Stack<IEnumerator>();
         internal object m_Wait;
@@ -39,13 +33,12 @@ namespace UnityEngine
     {
         internal static readonly List<GameObject> s_Objects = new List<GameObject>();
         static readonly List<Coroutine> s_Coroutines = new List<Coroutine>();
-        static readonly List<(Object obj, float time)> s_Destroys = new List<(Object, float)>();
+        static readonly List<Object> s_Destroys = new List<Object>();
         static readonly Dictionary<(Type, string, bool), MethodInfo> s_Methods = new Dictionary<(Type, string, bool), MethodInfo>();
 
         public static void Step(float dt)
         {
             Time.frameCount++;
-            Time.unscaledDeltaTime = dt;
             Time.unscaledTime += dt;
             Time.deltaTime = dt * Time.timeScale;
             Time.time += Time.deltaTime;
@@ -54,11 +47,14 @@ namespace UnityEngine
                 if (c.m_On && !c.m_Started) { c.m_Started = true; Call(c, "Start", null); }
             Pass(comps, "FixedUpdate");
             Pass(comps, "Update");
-            RunCoroutines(false);
-            Pass(comps, "LateUpdate");
-            RunCoroutines(true);
-            for (var due = Due(); due.Length > 0; due = Due())
+            RunCoroutines();
+            // Destroy takes effect at the end of the frame, and so does one called from OnDestroy.
+            while (s_Destroys.Count > 0)
+            {
+                var due = s_Destroys.ToArray();
+                s_Destroys.Clear();
                 foreach (var o in due) DestroyNow(o);
+            }
             s_Objects.RemoveAll(g => g.m_Destroyed);
         }
 
@@ -70,23 +66,7 @@ namespace UnityEngine
         public static void Broadcast(string method, object arg)
         {
             foreach (var go in s_Objects.ToArray())
-                if (!go.m_Destroyed) go.SendMessage(method, arg, SendMessageOptions.DontRequireReceiver);
-        }
-
-        public static void Reset()
-        {
-            foreach (var go in s_Objects.ToArray())
-                if (go.transform.m_Parent == null) DestroyNow(go);
-            s_Objects.Clear();
-            s_Coroutines.Clear();
-            s_Destroys.Clear();
-            Time.time = Time.deltaTime = Time.unscaledTime = Time.unscaledDeltaTime = 0;
-            Time.timeScale = 1;
-            Time.fixedDeltaTime = 0.02f;
-            Time.frameCount = 0;
-            Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
-            Application.targetFrameRate = -1;
-            Input.multiTouchEnabled = true;
+                if (!go.m_Destroyed && go.activeInHierarchy) go.Send(method, arg);
         }
 
         static void Pass(Component[] comps, string method)
@@ -163,15 +143,9 @@ namespace UnityEngine
                 foreach (var ch in go.transform.m_Children.ToArray()) Refresh(ch.gameObject, true);
         }
 
-        internal static void DestroyLater(Object obj, float t)
+        internal static void DestroyLater(Object obj)
         {
-            if (obj) s_Destroys.Add((obj, Time.time + t));
-        }
-        static Object[] Due()
-        {
-            var due = s_Destroys.Where(d => d.time <= Time.time).Select(d => d.obj).ToArray();
-            s_Destroys.RemoveAll(d => d.time <= Time.time);
-            return due;
+            if (obj) s_Destroys.Add(obj);
         }
 
         internal static void DestroyNow(Object obj)
@@ -211,7 +185,7 @@ namespace UnityEngine
                 Debug.LogError($"Coroutine couldn't be started because the the game object '{owner.name}' is inactive!");
                 return null;
             }
-            var co = new Coroutine { m_Owner = owner, m_Root = routine, m_Name = name };
+            var co = new Coroutine { m_Owner = owner, m_Name = name };
             co.m_Stack.Push(routine);
             s_Coroutines.Add(co);
             Advance(co);
@@ -224,17 +198,14 @@ namespace UnityEngine
             s_Coroutines.RemoveAll(co => co.m_Done);
         }
 
-        static void RunCoroutines(bool endOfFrame)
+        static void RunCoroutines()
         {
             foreach (var co in s_Coroutines.ToArray())
             {
                 if (co.m_Done) continue;
                 var w = co.m_Wait;
-                bool ready = w is WaitForEndOfFrame ? endOfFrame : !endOfFrame && Time.frameCount > co.m_Frame && (
-                    w is WaitForSeconds ? Time.time >= co.m_Until :
-                    w is WaitForSecondsRealtime ? Time.unscaledTime >= co.m_Until :
-                    w is Coroutine c ? c.m_Done : true);
-                if (ready) Advance(co);
+                if (Time.frameCount > co.m_Frame && (w is WaitForSeconds ? Time.time >= co.m_Until : w is Coroutine c ? c.m_Done : true))
+                    Advance(co);
             }
             s_Coroutines.RemoveAll(co => co.m_Done);
         }
@@ -259,7 +230,7 @@ namespace UnityEngine
                 if (y is IEnumerator e2) { co.m_Stack.Push(e2); continue; }
                 co.m_Wait = y;
                 co.m_Frame = Time.frameCount;
-                co.m_Until = y is WaitForSeconds ws ? Time.time + ws.m_Seconds : y is WaitForSecondsRealtime wr ? Time.unscaledTime + wr.m_Seconds : 0;
+                co.m_Until = y is WaitForSeconds ws ? Time.time + ws.m_Seconds : 0;
                 return;
             }
         }

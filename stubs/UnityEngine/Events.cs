@@ -14,7 +14,6 @@ namespace UnityEngine.Events
         [NonSerialized] protected List<TAction> m_Calls = new List<TAction>();
         public void AddListener(TAction call) => m_Calls.Add(call);
         public void RemoveListener(TAction call) => m_Calls.Remove(call);
-        public void RemoveAllListeners() => m_Calls.Clear();
     }
 
     [Serializable]
@@ -38,17 +37,15 @@ namespace UnityEngine.Events
 
 namespace UnityEngine.EventSystems
 {
-    public interface IEventSystemHandler { }
-    public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
-    public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
-    public interface IPointerEnterHandler : IEventSystemHandler { void OnPointerEnter(PointerEventData eventData); }
-    public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
+    public interface IPointerClickHandler { void OnPointerClick(PointerEventData eventData); }
+    public interface IPointerDownHandler { void OnPointerDown(PointerEventData eventData); }
+    public interface IPointerEnterHandler { void OnPointerEnter(PointerEventData eventData); }
+    public interface IPointerUpHandler { void OnPointerUp(PointerEventData eventData); }
 
     public class EventSystem : MonoBehaviour { }
 
     public class PointerEventData
     {
         public PointerEventData(EventSystem eventSystem) { }
-        public Vector2 position { get; set; }
     }
 }

@@ -6,8 +6,6 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
-
     public class Object
     {
         internal bool m_Destroyed;
@@ -21,17 +19,15 @@ namespace UnityEngine
         public override bool Equals(object o) => o is Object u ? this == u : o == null && m_Destroyed;
         public override int GetHashCode() => base.GetHashCode();
         public override string ToString() => name + " (" + GetType().FullName + ")";
-        internal Object Copy() => (Object)MemberwiseClone();
 
-        public static void Destroy(Object obj, float t = 0f) => EngineHost.DestroyLater(obj, t);
-        public static T Instantiate<T>(T original) where T : Object => (T)Cloner.Clone(original);
+        public static void Destroy(Object obj) => EngineHost.DestroyLater(obj);
+        public static T Instantiate<T>(T original) where T : Object => (T)(Object)Cloner.Clone(original as GameObject);
         public static T FindObjectOfType<T>() where T : Object
         {
             var type = typeof(T);
             foreach (var go in EngineHost.s_Objects.ToArray())
                 if (!go.m_Destroyed && go.activeInHierarchy)
                 {
-                    if (go is T g) return g;
                     var c = go.GetComponent(type);
                     if (c != null) return (T)(Object)c;
                 }
@@ -51,34 +47,23 @@ namespace UnityEngine
         internal readonly List<Component> m_Components = new List<Component>();
         internal bool m_Active = true, m_Live, m_Prefab;
 
-        public GameObject() : this("New Game Object") { }
-        public GameObject(string name, params Type[] components) : this(name, false)
+        public GameObject(string name, params Type[] components) : this(name, true)
         {
-            EngineHost.MakeLive(this);
             foreach (var t in components) AddComponent(t);
         }
+        // A live object takes part in the scene at once; an inert one waits for EngineHost.MakeLive.
         internal GameObject(string name, bool live)
         {
             this.name = name;
-            var rt = new RectTransform { m_GameObject = this };
-            m_Components.Add(rt);
+            m_Components.Add(new RectTransform { m_GameObject = this });
+            if (live) EngineHost.MakeLive(this);
         }
 
-        // An active scene object by name, or by a path "Root/Child" from a root object.
-        public static GameObject Find(string name)
-        {
-            var path = name.TrimStart('/').Split('/', 2);
-            foreach (var go in EngineHost.s_Objects)
-                if (!go.m_Destroyed && go.activeInHierarchy && go.name == path[0] && (path.Length == 1 || go.transform.m_Parent == null))
-                {
-                    var t = path.Length == 1 ? go.transform : go.transform.Find(path[1]);
-                    if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
-                }
-            return null;
-        }
+        // An active scene object by name.
+        public static GameObject Find(string name) =>
+            EngineHost.s_Objects.FirstOrDefault(go => !go.m_Destroyed && go.activeInHierarchy && go.name == name);
 
         public Transform transform => (Transform)m_Components[0];
-        public GameObject gameObject => this;
         public bool activeSelf => m_Active;
         public bool activeInHierarchy => m_Active && (transform.m_Parent == null || transform.m_Parent.gameObject.activeInHierarchy);
 
@@ -94,8 +79,7 @@ namespace UnityEngine
         {
             if (typeof(Transform).IsAssignableFrom(type)) return transform;
             foreach (RequireComponent rc in type.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (var t in new[] { rc.m_Type0, rc.m_Type1 })
-                    if (t != null && GetComponent(t) == null) AddComponent(t);
+                if (GetComponent(rc.m_Type) == null) AddComponent(rc.m_Type);
             var c = (Component)Activator.CreateInstance(type, true);
             c.m_GameObject = this;
             m_Components.Add(c);
@@ -119,10 +103,10 @@ namespace UnityEngine
             list.AddRange(go.GetComponents<T>());
             foreach (var ch in go.transform.m_Children) Collect(ch.gameObject, inactive, list);
         }
-        public T GetComponentInParent<T>(bool includeInactive = false)
+        public T GetComponentInParent<T>()
         {
             for (var t = transform; t != null; t = t.m_Parent)
-                if (includeInactive || t.gameObject.activeInHierarchy)
+                if (t.gameObject.activeInHierarchy)
                 {
                     var c = t.gameObject.GetComponent<T>();
                     if (c != null) return c;
@@ -130,14 +114,17 @@ namespace UnityEngine
             return default;
         }
 
-        public void SendMessage(string methodName, SendMessageOptions options) => SendMessage(methodName, null, options);
-        public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
+        public void SendMessage(string methodName, object value = null)
         {
-            if (!activeInHierarchy) return;
+            if (activeInHierarchy && !Send(methodName, value)) Debug.LogError($"SendMessage {methodName} has no receiver!");
+        }
+        // Calls the method on every component; returns whether one had it.
+        internal bool Send(string methodName, object value)
+        {
             bool found = false;
             foreach (var c in m_Components.ToArray())
                 if (!c.m_Destroyed) found |= EngineHost.Call(c, methodName, value);
-            if (!found && options == SendMessageOptions.RequireReceiver) Debug.LogError($"SendMessage {methodName} has no receiver!");
+            return found;
         }
     }
 
@@ -152,9 +139,7 @@ namespace UnityEngine
         public T[] GetComponents<T>() => m_GameObject.GetComponents<T>();
         public T GetComponentInChildren<T>(bool includeInactive = false) => m_GameObject.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => m_GameObject.GetComponentsInChildren<T>(includeInactive);
-        public T GetComponentInParent<T>(bool includeInactive = false) => m_GameObject.GetComponentInParent<T>(includeInactive);
-        public void SendMessage(string methodName, SendMessageOptions options) => m_GameObject.SendMessage(methodName, null, options);
-        public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) => m_GameObject.SendMessage(methodName, value, options);
+        public T GetComponentInParent<T>() => m_GameObject.GetComponentInParent<T>();
     }
 
     public class Behaviour : Component
@@ -165,20 +150,17 @@ namespace UnityEngine
             get => m_Enabled;
             set { if (m_Enabled != value) { m_Enabled = value; EngineHost.Refresh(m_GameObject, false); } }
         }
-        public bool isActiveAndEnabled => m_Enabled && m_On;
     }
 
     public class MonoBehaviour : Behaviour
     {
         public Coroutine StartCoroutine(IEnumerator routine) => EngineHost.StartCoroutine(this, routine, null);
-        public Coroutine StartCoroutine(string methodName, object value = null)
+        public Coroutine StartCoroutine(string methodName)
         {
-            var m = EngineHost.FindMethod(GetType(), methodName, value != null);
+            var m = EngineHost.FindMethod(GetType(), methodName, false);
             if (m == null) { Debug.LogError($"Coroutine '{methodName}' couldn't be started!"); return null; }
-            var r = (IEnumerator)m.Invoke(this, m.GetParameters().Length == 0 ? null : new[] { value });
-            return EngineHost.StartCoroutine(this, r, methodName);
+            return EngineHost.StartCoroutine(this, (IEnumerator)m.Invoke(this, null), methodName);
         }
-        public void StopCoroutine(IEnumerator routine) => EngineHost.StopCoroutines(c => c.m_Owner == this && c.m_Root == routine);
         public void StopCoroutine(Coroutine routine) => EngineHost.StopCoroutines(c => c == routine && c.m_Owner == this);
         public void StopCoroutine(string methodName) => EngineHost.StopCoroutines(c => c.m_Owner == this && c.m_Name == methodName);
         public void StopAllCoroutines() => EngineHost.StopCoroutines(c => c.m_Owner == this);

@@ -4,7 +4,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
-using System.Text.Json;
 using System.Text.Json.Nodes;
 
 namespace UnityEngine.Networking
@@ -47,22 +46,15 @@ namespace UnityEngine
 
     static class Cloner
     {
-        internal static Object Clone(Object original)
+        internal static GameObject Clone(GameObject src)
         {
-            var src = original as GameObject ?? (original as Component)?.gameObject;
-            if (src == null)
-            {
-                var o = original.Copy();
-                o.name = original.name + "(Clone)";
-                return o;
-            }
             var map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
             var root = CopyTree(src, map);
             foreach (var kv in map.ToArray())
                 if (kv.Key is Component) CopyFields(kv.Key, kv.Value, map);
             root.name = src.name + "(Clone)";
             EngineHost.MakeLive(root);
-            return (Object)map[original];
+            return root;
         }
 
         static GameObject CopyTree(GameObject src, Dictionary<object, object> map)
@@ -123,7 +115,7 @@ namespace UnityEngine
         public static GameObject Build(string name, JsonNode spec, Transform parent = null)
         {
             var go = Make(name, spec as JsonObject, parent, null);
-            if (!go.m_Prefab && (parent == null || parent.gameObject.m_Live)) EngineHost.MakeLive(go);
+            EngineHost.MakeLive(go);
             return go;
         }
 
@@ -133,10 +125,7 @@ namespace UnityEngine
             {
                 s_Types = new Dictionary<string, Type>();
                 foreach (var t in typeof(Object).Assembly.GetTypes().Where(t => typeof(Component).IsAssignableFrom(t)))
-                {
                     s_Types.TryAdd(t.Name, t);
-                    s_Types[t.FullName] = t;
-                }
             }
             if (name != null && s_Types.TryGetValue(name, out var r)) return r;
             Debug.LogError("[scene] unknown component type " + name);
@@ -154,9 +143,7 @@ namespace UnityEngine
             if (spec?["rect"] != null) rt.sizeDelta = (Vector2)Convert(spec["rect"], typeof(Vector2), null, go);
             if (spec?["pos"] != null) rt.anchoredPosition = (Vector2)Convert(spec["pos"], typeof(Vector2), null, go);
             var cn = (string)spec?["class"];
-            var main = cn != null ? Add(go, FindType(cn)) : null;
-            var fieldComp = cls != null ? Add(go, cls) : null;
-            main ??= fieldComp;
+            var main = Add(go, cn != null ? FindType(cn) : cls);
             if (spec?["components"] is JsonArray comps)
                 foreach (var e in comps)
                 {
@@ -179,8 +166,6 @@ namespace UnityEngine
             foreach (var kv in fields)
             {
                 if (Serial.Field(type, kv.Key) is FieldInfo f) f.SetValue(target, Convert(kv.Value, f.FieldType, kv.Key, owner));
-                else if (type.GetProperties().FirstOrDefault(p => p.Name == kv.Key && p.CanWrite) is PropertyInfo p)
-                    p.SetValue(target, Convert(kv.Value, p.PropertyType, kv.Key, owner));
                 else Debug.LogWarning($"[scene] {type.Name} has no field {kv.Key}");
             }
         }
@@ -197,13 +182,12 @@ namespace UnityEngine
             }
             if (typeof(Object).IsAssignableFrom(t)) return Placeholder(t, n.ToString());
             if (t == typeof(string)) return n.ToString();
-            if (t.IsEnum) return n.GetValueKind() == JsonValueKind.String ? Enum.Parse(t, (string)n) : Enum.ToObject(t, (int)n);
+            if (t.IsEnum) return Enum.Parse(t, (string)n);
             if (t == typeof(bool)) return (bool)n;
             if (t.IsPrimitive) return System.Convert.ChangeType((double)n, t);
             var a = n as JsonArray;
             float F(int i) => i < a.Count ? (float)a[i] : 0;
             if (t == typeof(Vector2)) return new Vector2(F(0), F(1));
-            if (t == typeof(Vector3)) return new Vector3(F(0), F(1), F(2));
             if (t == typeof(Color)) return new Color(F(0), F(1), F(2), a.Count > 3 ? F(3) : 1);
             if (t == typeof(RectOffset)) return new RectOffset((int)F(0), (int)F(1), (int)F(2), (int)F(3));
             var el = t.IsArray ? t.GetElementType() : Serial.ListOf(t);

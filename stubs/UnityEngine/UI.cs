@@ -1,8 +1,6 @@
 // Stand-in for the Unity engine's UI components as plain data (no rendering): Canvas, graphics, controls.
-using System;
 using System.Collections.Generic;
 using UnityEngine.Events;
-using UnityEngine.EventSystems;
 
 namespace UnityEngine
 {
@@ -11,8 +9,6 @@ namespace UnityEngine
     public sealed class CanvasGroup : Behaviour
     {
         [field: SerializeField] public float alpha { get; set; } = 1;
-        [field: SerializeField] public bool interactable { get; set; } = true;
-        [field: SerializeField] public bool blocksRaycasts { get; set; } = true;
     }
 
     // Looping particle system: time runs while playing and wraps at duration.
@@ -21,10 +17,10 @@ namespace UnityEngine
         [SerializeField] float m_Duration = 5;
         public float duration => m_Duration;
         public float time { get; set; }
-        public bool isPlaying { get; private set; }
-        public void Play() => isPlaying = true;
-        public void Stop() { isPlaying = false; time = 0; }
-        void Update() { if (isPlaying) time = (time + Time.deltaTime) % m_Duration; }
+        bool m_Playing;
+        public void Play() => m_Playing = true;
+        public void Stop() { m_Playing = false; time = 0; }
+        void Update() { if (m_Playing) time = (time + Time.deltaTime) % m_Duration; }
     }
 }
 
@@ -53,7 +49,6 @@ namespace UnityEngine.UI
     {
         protected static Texture2D s_WhiteTexture = new Texture2D(4, 4) { name = "UnityWhite" };
         [SerializeField] Color m_Color = Color.white;
-        [field: SerializeField] public bool raycastTarget { get; set; } = true;
         // The mesh that the canvas would draw, rebuilt by SetVerticesDirty.
         public VertexHelper vertexHelper { get; } = new VertexHelper();
         // The texture that the canvas would draw with, taken by SetMaterialDirty.
@@ -95,7 +90,7 @@ namespace UnityEngine.UI
 
     public class Image : MaskableGraphic
     {
-        public enum Type { Simple, Sliced, Tiled, Filled }
+        public enum Type { Simple, Sliced }
         [SerializeField] Sprite m_Sprite;
         [SerializeField] float m_FillAmount = 1;
         [field: SerializeField] public Type type { get; set; }
@@ -106,26 +101,10 @@ namespace UnityEngine.UI
 
     public class Selectable : MonoBehaviour
     {
-        [SerializeField] bool m_Interactable = true;
-        public bool interactable { get => m_Interactable; set => m_Interactable = value; }
-        // Interactable itself and under every CanvasGroup above it, as the engine checks before a click.
-        public bool IsInteractable()
-        {
-            for (var t = transform; t != null; t = t.parent)
-                foreach (var g in t.GetComponents<CanvasGroup>())
-                    if (g.enabled && !g.interactable) return false;
-            return m_Interactable;
-        }
+        [field: SerializeField] public bool interactable { get; set; } = true;
     }
 
-    public class Button : Selectable, IPointerClickHandler
-    {
-        public UnityEvent onClick { get; set; } = new UnityEvent();
-        public virtual void OnPointerClick(PointerEventData eventData)
-        {
-            if (isActiveAndEnabled && IsInteractable()) onClick.Invoke();
-        }
-    }
+    public class Button : Selectable { }
 
     public class InputField : Selectable
     {
@@ -134,7 +113,7 @@ namespace UnityEngine.UI
         bool m_Focused;
         public UnityEvent<string> onValueChanged { get; set; } = new UnityEvent<string>();
         public UnityEvent<string> onEndEdit { get; set; } = new UnityEvent<string>();
-        public Graphic placeholder { get => m_Placeholder; set => m_Placeholder = value; }
+        public Graphic placeholder => m_Placeholder;
         public string text
         {
             get => m_Text;
@@ -149,7 +128,7 @@ namespace UnityEngine.UI
         }
         public void ActivateInputField() => m_Focused = true;
         // Leaving the field ends the edit, as the engine does when focus goes.
-        public void DeactivateInputField(bool clearSelection = false)
+        public void DeactivateInputField(bool clearSelection)
         {
             if (!m_Focused) return;
             m_Focused = false;
