@@ -45,6 +45,13 @@ public class GameHost
 			case "type": WaitForInput(); output.Append(Type(arg, string.Join(" ", parts.Skip(2)))); break;
 			case "swipe": WaitForInput(); output.Append(Swipe(parts.Skip(1).ToArray())); break;
 			case "back": WaitForInput(); viewManager.Back(); break;
+			// The part the maker's SDK plays: it pops a dialog the game itself never opens.
+			case "open":
+				if (!typeof(AY_DialogView).IsAssignableFrom(typeof(GameApp).Assembly.GetType(arg ?? "")))
+					return "no dialog " + arg + "\n";
+				WaitForInput();
+				viewManager.PopupDialogByDef(arg);
+				break;
 			case "focus": EngineHost.Broadcast("OnApplicationFocus", arg == "on"); break;
 			case "pause": EngineHost.Broadcast("OnApplicationPause", arg == "on"); break;
 			case "net":
@@ -91,7 +98,10 @@ public class GameHost
 	string Tap(string name, string arg)
 	{
 		AY_View view = viewManager.TopView;
-		Transform target = Find(view.transform, name);
+		Transform canvas = viewManager.transform;
+		// Else an object that sits on the canvas outside the views (the banner's button).
+		Transform target = Find(view.transform, name) ?? Enumerable.Range(0, canvas.childCount).Select(canvas.GetChild)
+			.FirstOrDefault(t => t.name == name && t.GetComponent<AY_View>() == null);
 		if (target != null && !target.gameObject.activeInHierarchy)
 			return name + " is hidden\n";
 		int index;

@@ -3,7 +3,7 @@ using UnityEngine;
 
 public static class GameCheat
 {
-    // Codes: gotolevel<N>, addhint<N>, and onekey / winall / winmain / noinvite to switch Player's test flags.
+    // Codes: gotolevel<N>, and onekey / winall / winmain / noinvite to switch Player's test flags.
     public static void ExecuteCheatCode(string code, bool showResult)
     {
         string c = code.Trim().ToLower();
@@ -15,11 +15,6 @@ public static class GameCheat
             p.TopLevel = n;
             p.SelectedLevel = n;
             msg = "Progress set to level " + n;
-        }
-        else if (c.StartsWith("addhint") && int.TryParse(c.Substring(7), out n) && n > 0)
-        {
-            HintMgr.IncreaseHint(n);
-            msg = "Added " + n + " hints";
         }
         else if (c == "onekey") msg = Flag("One key win", p._onekey_test = !p._onekey_test);
         else if (c == "winall") msg = Flag("All levels won panel", p._win_all_panel_test = !p._win_all_panel_test);

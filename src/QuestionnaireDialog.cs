@@ -61,7 +61,6 @@ public class QuestionnaireDialog : AY_DialogView
     public override void OnLoad(object args)
     {
         base.OnLoad(args);
-        cmplCount = 0;
 
         if (m_PreloadStreamAsset)
         {

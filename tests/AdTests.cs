@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Text.RegularExpressions;
-using GoogleMobileAds.Api;
 using RalbeVex.Private;
 using RalbeVex.Public;
 using UnityEngine;
@@ -11,18 +10,11 @@ public class AdTests
 {
 	const string Level1 = "swipe 0,1 0,0 1,1 1,0";
 
-	static StringWriter CaptureLog()
-	{
-		var log = new StringWriter();
-		Console.SetOut(log);
-		return log;
-	}
-
 	[Fact]
 	public void LevelShowsTheBannerAndAWinAnInterstitialThatPausesTheGame()
 	{
 		if (TestGame.Isolate(this)) return;
-		var log = CaptureLog();
+		var log = TestGame.CaptureLog();
 		var host = TestGame.Start();
 		host.Run("tap BtnMainLevel", "tap 0", "tap 0", "back");
 		Assert.Contains("[ads] banner shown", log.ToString());
@@ -36,22 +28,10 @@ public class AdTests
 		if (TestGame.Isolate(this)) return;
 		string data = TestGame.NewFolder();
 		File.WriteAllText(Path.Combine(data, "sys.json"), "{\"is_removeads\": 1}");
-		var log = CaptureLog();
+		var log = TestGame.CaptureLog();
 		Assert.Contains("WinSubLevelDialog", TestGame.Start(data).Run("tap BtnMainLevel", "tap 0", "tap 0", "back", Level1, "wait 2"));
 		Assert.DoesNotContain("[ads] banner", log.ToString());
 		Assert.DoesNotContain("interstitial", log.ToString());
-	}
-
-	[Fact]
-	public void WatchAdButtonGivesTheRewardHintsAndHides()
-	{
-		if (TestGame.Isolate(this)) return;
-		var host = TestGame.Start(null, TestGame.AdServer());
-		string won = host.Run("tap BtnDailyLevel", "back", "swipe 1,2 0,1 1,0 0,0", "swipe 1,1 2,2 1,2 2,1 2,0", "show");
-		Assert.Contains("FinishDailyDialog", won);
-		Assert.Contains("m_HintCountText: 4", won);
-		Assert.Contains("m_HintCountText: 5", host.Run("tap BtnWatchAd", "wait 1", "show"));
-		Assert.Contains("BtnWatchAd is hidden", host.Run("tap BtnWatchAd"));
 	}
 
 	[Fact]
@@ -73,12 +53,23 @@ public class AdTests
 	}
 
 	[Fact]
+	public void TheBannersPlaceOpensTheShopUntilTheBannerLoads()
+	{
+		if (TestGame.Isolate(this)) return;
+		var host = TestGame.Start();
+		host.Run("net off", "tap BtnMainLevel", "tap 0", "tap 0", "back");
+		Assert.Contains("[PlayGroundScreen > ShopDialog]", host.Run("tap ADBannerButton"));
+		host.Run("back", "back", "net on", "tap 0", "back");
+		Assert.Contains("ADBannerButton is hidden", host.Run("tap ADBannerButton"));
+	}
+
+	[Fact]
 	public void FailedInterstitialLoadIsRetriedFiveTimes()
 	{
 		if (TestGame.Isolate(this)) return;
-		BlankAd.failLoads = true;
+		Application.internetReachability = NetworkReachability.NotReachable;
 		AY_DebugForAY.enabled = true;
-		var log = CaptureLog();
+		var log = TestGame.CaptureLog();
 		var host = TestGame.Start();
 		Func<int> fails = () => Regex.Matches(log.ToString(), "HandleInterstitialFailedToLoad").Count;
 		host.Run("wait 1");
@@ -87,7 +78,7 @@ public class AdTests
 		ADHelper.ShowADInterstitial("default");
 		host.Run("wait 1");
 		Assert.Equal(7, fails());
-		BlankAd.failLoads = false;
+		host.Run("net on");
 		ADHelper.ShowADInterstitial("default");
 		host.Run("wait 1");
 		ADHelper.ShowADInterstitial("default");

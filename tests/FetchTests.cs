@@ -22,11 +22,8 @@ public class FetchTests
 	{
 		if (TestGame.Isolate(this)) return;
 		var host = TestGame.Start(null, Server());
-		var log = new StringWriter();
-		var console = Console.Out;
-		Console.SetOut(log);
+		var log = TestGame.CaptureLog();
 		string shown = host.Run("tap BtnFetchPuzzle", "type PuzzleIDInput AB12", "tap BtnFetchPuzzle", "wait 1", "show");
-		Console.SetOut(console);
 		Assert.Contains("m_TitleText: Shared Puzzle", shown);
 		Assert.Contains("map 2: P I G", shown);
 		// Analytics know a shared puzzle by its code read as a base-36 number, negated.

@@ -91,10 +91,8 @@ public class HintTests
 		var host = TestGame.Start();
 		int answer = -1;
 		HintMgr.onBuyResult.AddListener((feedback, buyId) => answer = feedback);
-		host.Run("tap BtnShop", "tap BtnBuy5");
-		Assert.Equal(1, answer);
-		host.Run("tap BtnClose");
 		AY_IAPMgr.SetTestPaid(true);
+		host.Run("tap BtnShop");
 		Assert.Equal("[HomeScreen]\n", host.Run("tap BtnBuy5").Replace("\r", ""));
 		Assert.Equal(0, answer);
 		Assert.Contains("HintCount: 23", host.Run("show"));

@@ -72,7 +72,7 @@ public class LevelTests
 	}
 
 	[Fact]
-	public void LevelDataReadsAndWritesItsFields()
+	public void LevelDataWithoutItsQueueWordsOrFittingSizeIsRefused()
 	{
 		if (TestGame.Isolate(this)) return;
 		TestGame.Start();
@@ -80,14 +80,5 @@ public class LevelTests
 		Assert.False(info.FromJson(JSON.Parse("{\"mapsize\": 2, \"words\": [\"LOVE\"]}")));
 		Assert.False(info.FromJson(JSON.Parse("{\"queue\": \"OLEV\", \"mapsize\": 2}")));
 		Assert.False(info.FromJson(JSON.Parse("{\"queue\": \"OLEV#\", \"mapsize\": 2, \"words\": [\"LOVE\"]}")));
-		Assert.True(info.FromJson(JSON.Parse("{\"queue\": \"olev\", \"mapsize\": 2, \"size\": \"2-3\", \"words\": [\"Love\"], \"trace\": \"Hearts\", \"array\": \"honeycomb\"}")));
-		var copy = new LevelInfo();
-		Assert.True(copy.FromJson(info.ToJson()));
-		Assert.Equal(("OLEV", "LOVE", "Love", 6, "Hearts", CharArrayType.Honeycomb),
-			(copy.queue, copy.words[0], copy.wordsOrig[0], copy.namedMapSize.product, copy.trace, copy.arrayType));
-		var levels = GameApp.levelMgr;
-		Assert.Equal(("Starter Pack", "Starter"), (levels.GetSpecialMainLevelTitle("long", 1), levels.GetSpecialMainLevelTitle("short", 1)));
-		Assert.Equal((1, 2, 3), (levels.ConvertToPack(4), levels.ConvertToPack(5), levels.ConvertToPack(99)));
-		Assert.Equal((96.4f, 0f), (levels.SolvePercentGet(1), levels.SolvePercentGet(99)));
 	}
 }

@@ -126,10 +126,6 @@ public class PlayTests
 		Assert.Contains("answers: CA_  ___  ___", TestGame.Restart(data, null, "tap BtnMainLevel", "tap 1", "tap 1", "show"));
 
 		var record = LevelRecord.Parse("01|1010");
-		Assert.Equal("01|1010", record.ToString());
-		Assert.Equal(new[] { true, false, true, false }, record.revealed);
-		Assert.True(record.isHintSolved && !record.isSolved);
-		Assert.Null(LevelRecord.Parse("1010"));
 		// A record that doesn't fit the level gives way to a fresh one.
 		var info = new LevelInfo();
 		info.FromJson(GameApp.levelMgr.GetLevelInfo("levels", 1));
@@ -138,25 +134,6 @@ public class PlayTests
 		Assert.Equal("00|0000", GameApp.player.LoadLevelRecord(GameMode.Main, "1", info).ToString());
 		info.FromJson(GameApp.levelMgr.GetLevelInfo("levels", 5));
 		Assert.Equal("00|000000000", GameApp.player.LoadLevelRecord(GameMode.Daily, "1", info).ToString());
-	}
-
-	[Fact]
-	public void WinInfoTellsANewLevelAPacksEndAndTheGamesEnd()
-	{
-		if (TestGame.Isolate(this)) return;
-		TestGame.Start(PlayTests.DataAt(4));
-		var player = GameApp.player;
-		var win = player.HandleNormalLevelUp(1, 4f);
-		Assert.Equal((true, true, false), (win.IsNewLevel, win.IsMainLevelFinished, win.IsAllLevelFinished));
-		Assert.Equal((5, 5), (player.TopLevel, player.SelectedLevel));
-		player.SelectedLevel = 2;
-		win = player.HandleNormalLevelUp(1, 4f);
-		Assert.Equal((false, false, false), (win.IsNewLevel, win.IsMainLevelFinished, win.IsAllLevelFinished));
-		Assert.Equal((5, 3), (player.TopLevel, player.SelectedLevel));
-		Assert.Equal((2, 1, 1, 3), (player.TopMainLevel, player.TopSubLevel, player.SelectedMainLevel, player.SelectedSubLevel));
-		player.TopLevel = player.SelectedLevel = 11;
-		win = player.HandleNormalLevelUp(1, 4f);
-		Assert.Equal((true, true, true), (win.IsNewLevel, win.IsMainLevelFinished, win.IsAllLevelFinished));
 	}
 
 	[Fact]

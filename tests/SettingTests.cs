@@ -29,7 +29,7 @@ public class SettingTests
 	}
 
 	[Fact]
-	public void CheatCodesMoveProgressAddHintsAndSwitchOneKeyWin()
+	public void CheatCodesMoveProgressAndSwitchOneKeyWin()
 	{
 		if (TestGame.Isolate(this)) return;
 		var host = TestGame.Start();
@@ -41,14 +41,14 @@ public class SettingTests
 		host.Run("tap BtnCheatDialog");
 		Assert.Equal("", host.Run("tap BtnDoCheat"));
 		Assert.Contains("Unknown cheat code: nolevel", Cheat(host, "nolevel"));
-		Assert.Contains("Added 4 hints", Cheat(host, "addhint4"));
+		Assert.Contains("Unknown cheat code: addhint99", Cheat(host, "addhint99"));
 		Assert.Contains("One key win on", Cheat(host, "onekey"));
 		Assert.Contains("Progress set to level 5", Cheat(host, "gotolevel5"));
 		string packs = host.Run("back", "back", "tap BtnMainLevel", "show");
 		Assert.Contains("progress: 4/4", packs);
 		Assert.Contains("progress: 1/4", packs);
 		Assert.Contains("[PlayGroundScreen > WinSubLevelDialog]", host.Run("tap 1", "tap 1", "back", "tap BtnCheat"));
-		Assert.Contains("m_HintCountText: 7", host.Run("show"));
+		Assert.Contains("m_HintCountText: 3", host.Run("show"));
 		Assert.Equal(6, AY_Data.GetInt("apprecorder", "Level"));
 	}
 

@@ -44,11 +44,8 @@ public class SocialTests
 		Assert.Contains("[HomeScreen > SettingDialog > InviteDialog]", host.Run("tap BtnInvite", "tap BtnConnectFB", "wait 1"));
 		Assert.Equal("Ann Bob", Rows(host.Run("show")));
 		Assert.Contains("BtnDoInvite is hidden", host.Run("tap BtnDoInvite"));
-		var log = new StringWriter();
-		var console = Console.Out;
-		Console.SetOut(log);
+		var log = TestGame.CaptureLog();
 		string shown = host.Run("tap Bob", "tap BtnDoInvite", "wait 1", "show");
-		Console.SetOut(console);
 		Assert.Contains("[facebook] invite f2:", log.ToString());
 		Assert.Contains("m_Text: Your invitation has been sent.", shown);
 		Assert.Contains("[HomeScreen > SettingDialog > LogoutDialog]", host.Run("tap BtnOK", "tap BtnLogout"));

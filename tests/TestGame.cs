@@ -48,8 +48,24 @@ public static class TestGame
 	{
 		if (AssemblyLoadContext.GetLoadContext(typeof(TestGame).Assembly) != AssemblyLoadContext.Default)
 			return false;
-		InFreshContext(test.GetType().FullName, name, test, null);
+		var console = Console.Out;
+		try
+		{
+			InFreshContext(test.GetType().FullName, name, test, null);
+		}
+		finally
+		{
+			Console.SetOut(console);
+		}
 		return true;
+	}
+
+	// What the game logs from here to the end of the test.
+	public static StringWriter CaptureLog()
+	{
+		var log = new StringWriter();
+		Console.SetOut(log);
+		return log;
 	}
 
 	public static string NewFolder()

@@ -11,8 +11,11 @@ public static class AppLovin
 	public static void SetSdkKey(string key) { s_SdkKey = key; }
 	public static void InitializeSdk() { s_Initialized = !string.IsNullOrEmpty(s_SdkKey); }
 
-	// Loads need an initialized SDK; an ad is ready one frame after its request.
-	static void Load(System.Action ready) { if (s_Initialized) AY_Later.After(0, ready); }
+	// Loads need an initialized SDK and the network; an ad is ready one frame after its request.
+	static void Load(System.Action ready)
+	{
+		if (s_Initialized && Application.internetReachability != NetworkReachability.NotReachable) AY_Later.After(0, ready);
+	}
 
 	public static void PreloadInterstitial() { Load(() => s_Interstitial = true); }
 	public static bool HasPreloadedInterstitial() { return s_Interstitial; }

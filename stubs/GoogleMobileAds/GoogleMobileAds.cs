@@ -1,4 +1,5 @@
-// Stand-in for the Google Mobile Ads (AdMob) plug-in: blank ads that load a frame after their request and show when asked.
+// Stand-in for the Google Mobile Ads (AdMob) plug-in: blank ads that load a frame after their request (and fail
+// to while the network is unreachable) and show when asked.
 using System;
 using RalbeVex.Public;
 using UnityEngine;
@@ -47,9 +48,6 @@ namespace GoogleMobileAds.Api
 
 	public abstract class BlankAd
 	{
-		// Tests may make every load fail.
-		public static bool failLoads;
-
 		public event EventHandler<EventArgs> OnAdLoaded, OnAdOpening, OnAdClosed, OnAdLeavingApplication;
 		public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
 		protected bool m_Loaded, m_Destroyed;
@@ -59,9 +57,10 @@ namespace GoogleMobileAds.Api
 			AY_Later.After(0, () =>
 			{
 				if (m_Destroyed) return;
-				if (failLoads)
+				// As an ad network's, a load fails while the network is unreachable.
+				if (Application.internetReachability == NetworkReachability.NotReachable)
 				{
-					if (OnAdFailedToLoad != null) OnAdFailedToLoad(this, new AdFailedToLoadEventArgs { Message = "No fill" });
+					if (OnAdFailedToLoad != null) OnAdFailedToLoad(this, new AdFailedToLoadEventArgs { Message = "Network error" });
 					return;
 				}
 				m_Loaded = true;
