@@ -12,10 +12,7 @@ public static class AppLovin
 	public static void InitializeSdk() { s_Initialized = !string.IsNullOrEmpty(s_SdkKey); }
 
 	// Loads need an initialized SDK and the network; an ad is ready one frame after its request.
-	static void Load(System.Action ready)
-	{
-		if (s_Initialized && Application.internetReachability != NetworkReachability.NotReachable) AY_Later.After(0, ready);
-	}
+	static void Load(System.Action ready) { if (s_Initialized && AY_Api.Online) AY_Later.After(0, ready); }
 
 	public static void PreloadInterstitial() { Load(() => s_Interstitial = true); }
 	public static bool HasPreloadedInterstitial() { return s_Interstitial; }

@@ -58,7 +58,7 @@ namespace GoogleMobileAds.Api
 			{
 				if (m_Destroyed) return;
 				// As an ad network's, a load fails while the network is unreachable.
-				if (Application.internetReachability == NetworkReachability.NotReachable)
+				if (!AY_Api.Online)
 				{
 					if (OnAdFailedToLoad != null) OnAdFailedToLoad(this, new AdFailedToLoadEventArgs { Message = "Network error" });
 					return;

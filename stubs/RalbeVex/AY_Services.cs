@@ -17,7 +17,8 @@ namespace RalbeVex.Public
 
 	public static class AY_Api
 	{
-		static bool Online { get { return Application.internetReachability != NetworkReachability.NotReachable; } }
+		// The network is reachable (the host's `net on|off`).
+		internal static bool Online { get { return Application.internetReachability != NetworkReachability.NotReachable; } }
 
 		// A server file: null when the server can't be reached or read (a service error), a missing
 		// node (== null) when the folder has no such file.
