@@ -39,8 +39,7 @@ public class HowToPlayDialog : AY_DialogView {
 
     private void UpdateArrowBtnEnabled()
     {
-        // Only the first and last pages change the arrows; pages in between keep the state set
-        // earlier.
+        // The first and last pages disable one arrow each; pages in between enable both.
         if (scroller.GetCurrIndex() <= 0)
         {
             m_PrevBtn.interactable = false;
@@ -50,6 +49,11 @@ public class HowToPlayDialog : AY_DialogView {
         {
             m_PrevBtn.interactable = true;
             m_NextBtn.interactable = false;
+        }
+        else
+        {
+            m_PrevBtn.interactable = true;
+            m_NextBtn.interactable = true;
         }
     }
 

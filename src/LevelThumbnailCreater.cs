@@ -289,8 +289,6 @@ public class LevelThumbnailCreater : MonoBehaviour {
         Vector2 realMapSize, mapOffset;
         // Computes the occupied extent and offset used to centre the letters within the bounds.
         CoreController.CalcRealMapSize(map, out realMapSize, out mapOffset);
-        var segment = GetArrayLayoutSegment(levelInfo.arrayType, realMapSize, arrLayout.refAxis);
-        style.currSegment = GetCharBlockStyleSegment(blockType, realMapSize, arrLayout.refAxis);
         int maxSize = (int)Mathf.Max(realMapSize.x, realMapSize.y);
 
         if (levelInfo.arrayType == CharArrayType.Honeycomb) {
@@ -298,6 +296,8 @@ public class LevelThumbnailCreater : MonoBehaviour {
         } else {
             arrLayout.aspectRatio = realMapSize.x / realMapSize.y;
         }
+        var segment = GetArrayLayoutSegment(levelInfo.arrayType, realMapSize, arrLayout.refAxis);
+        style.currSegment = GetCharBlockStyleSegment(blockType, realMapSize, arrLayout.refAxis);
         if (levelInfo.arrayType == CharArrayType.Honeycomb) {
             arrLayout.cellSize = CharLayoutUtil.CalcHeneycombCellSize(arrLayout.refAxis, new Vector2(maxSize, maxSize), arrLayout.bounds, segment.spacing);
         } else {

@@ -58,13 +58,15 @@ public class PaintAnim : MonoBehaviour,IAY_AnimClip {
 	
 	/// <summary>
 	/// "exit" moves only the columns made by the last "enter". Before any "enter", both lists are
-	/// empty and nothing moves.
+	/// empty and nothing moves. Each new set of columns destroys the previous one.
 	/// </summary>
 	public void Play(string animName)
 	{
 		switch (animName) {	//进场动画
 		case "enter":
 		{
+			foreach (GameObject g in upImag) Destroy(g);
+			foreach (GameObject g in downImag) Destroy(g);
 			upImag.Clear();
 			downImag.Clear();
 			// Drops the ratio below one decimal, rounds up, then doubles. Width 1080 / 120 = 9.0
@@ -118,6 +120,8 @@ public class PaintAnim : MonoBehaviour,IAY_AnimClip {
 		case "exitToPlay":	//退场动画
 		{
 
+			foreach (GameObject g in upImag) Destroy(g);
+			foreach (GameObject g in downImag) Destroy(g);
 			upImag.Clear();
 			downImag.Clear();
 			int imgCount = Mathf.CeilToInt(Mathf.FloorToInt(canvasSize.x / m_ColumnWidth * 10) / 10f) * 2;
@@ -148,6 +152,8 @@ public class PaintAnim : MonoBehaviour,IAY_AnimClip {
 			
 		case "enterFromPlay":	//进场动画
 		{
+			foreach (GameObject g in upImag) Destroy(g);
+			foreach (GameObject g in downImag) Destroy(g);
 			upImag.Clear();
 			downImag.Clear();
 			int imgCount = Mathf.CeilToInt(Mathf.FloorToInt(canvasSize.x / m_ColumnWidth * 10) / 10f) * 2;

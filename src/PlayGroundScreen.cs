@@ -283,12 +283,13 @@ public class PlayGroundScreen : PlayScreenBase {
 		}
 
 		m_TitleText.text = GetTitleDefault();
-		// The title image is shown only for ImageTitle in Main mode; every other case hides it.
-		if (m_TitleDefault == TitleDefault.ImageTitle && GameApp.Mode == GameMode.Main)
+		// The title image, where there is one, is shown only for ImageTitle in Main mode; every other
+		// case hides it.
+		if (m_TitleImage != null && m_TitleDefault == TitleDefault.ImageTitle && GameApp.Mode == GameMode.Main)
 		{
 			m_TitleImage.SetActive(true);
 		}
-		else
+		else if (m_TitleImage != null)
 		{
 			m_TitleImage.SetActive(false);
 		}
@@ -605,7 +606,10 @@ public class PlayGroundScreen : PlayScreenBase {
 			{
 				m_SolutionButton.SetActive(false);
 			}
-			m_HintOverButton.SetActive(false);
+			if (m_HintOverButton)
+			{
+				m_HintOverButton.SetActive(false);
+			}
 
 			if (HintMgr.hintCount <= 0)
 			{

@@ -207,15 +207,14 @@ public class QuestionnaireDialog : AY_DialogView
     }
 
     /// <summary>
-    /// Passes the question index as the answer value, unlike the toggle callback, which passes the
-    /// chosen option.
+    /// Passes the chosen option as the answer value, as the toggle callback does.
     /// </summary>
     void OnBtnNextClick()
     {
         if (currToggleGroup.isAllreadySelected)
         {
             SetBtnNextState(false);
-            OnQuestionSelectChanged(currQuestionIdx);
+            OnQuestionSelectChanged(currToggleGroup.SelectedIndex);
         }
     }
 

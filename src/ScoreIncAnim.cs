@@ -52,9 +52,9 @@ public class ScoreIncAnim : MonoBehaviour,IAY_AnimClip {
 		int lv = GameApp.player.SelectedLevel;//子关卡
 		int mainLev = GameApp.player.SelectedMainLevel;//主关卡
 		levelCount = GameApp.levelMgr.packs[mainLev-1].levelCount;//主关卡当前size
-		// With 10 levels and lv 5 this is 3 % 10 * 0.1 = 0.3, and "increase" then fills to 0.4. C#
-		// % keeps the sign, so lv 1 gives -0.1.
-		m_FillAmountFrom = (lv-2)%levelCount*(1f/levelCount);//初始环显示,最少比胜利子关卡小1
+		// With 10 levels and lv 5 this is 3 % 10 * 0.1 = 0.3, and "increase" then fills to 0.4. Adding
+		// levelCount keeps the remainder positive, so lv 1 gives 0.9 and the ring fills to 1.
+		m_FillAmountFrom = (lv-2+levelCount)%levelCount*(1f/levelCount);//初始环显示,最少比胜利子关卡小1
 		m_RingFront.transform.GetComponent<Image>().fillAmount = m_FillAmountFrom;
 		// Rings stay hidden when replaying a level that was already won.
 		if(winDlg!=null && !winDlg.winInfo.IsNewLevel)

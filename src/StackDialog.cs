@@ -38,8 +38,7 @@ public class StackDialog : AY_DialogView
     }
 
     /// <summary>
-    /// Only the first and last positions change the buttons. Middle indexes keep their previous
-    /// states.
+    /// The first and last positions disable one button each; middle indexes enable both.
     /// </summary>
     void UpdateArrowBtnEnabled()
     {
@@ -52,6 +51,11 @@ public class StackDialog : AY_DialogView
         {
             m_PrevBtn.interactable = true;
             m_NextBtn.interactable = false;
+        }
+        else
+        {
+            m_PrevBtn.interactable = true;
+            m_NextBtn.interactable = true;
         }
     }
 

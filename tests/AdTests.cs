@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Text.RegularExpressions;
 using RalbeVex.Private;
@@ -104,7 +105,19 @@ public class AdTests
 		Assert.Equal(0, watch("DISPLAYEDREWARDED VIDEOSTOPPED USERCLOSEDEARLY HIDDENREWARDED"));
 		Assert.Equal(1, watch("DISPLAYEDREWARDED USERCLOSEDEARLY CLICKED VIDEOSTOPPED HIDDENREWARDED"));
 		Assert.Equal(0, watch("DISPLAYEDREWARDED HIDDENREWARDED"));
-		// Events outside the half-second window after the display are dropped.
-		Assert.Equal(0, watch("DISPLAYEDREWARDED wait VIDEOSTOPPED HIDDENREWARDED"));
+		// A video longer than half a second counts when it is hidden.
+		Assert.Equal(1, watch("DISPLAYEDREWARDED wait VIDEOSTOPPED HIDDENREWARDED"));
+		// A fractional amount reads the same under a locale with a decimal comma.
+		var culture = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo("fr-FR");
+		try
+		{
+			Assert.Equal(1, watch("DISPLAYEDREWARDED VIDEOSTOPPED REWARDAPPROVEDINFO|1.5|hint HIDDENREWARDED"));
+			Assert.Equal(1, watch("DISPLAYEDREWARDED VIDEOSTOPPED HIDDENREWARDED"));
+		}
+		finally
+		{
+			CultureInfo.CurrentCulture = culture;
+		}
 	}
 }

@@ -30,7 +30,7 @@ public class DailyTests
 		Assert.Contains("m_BonuesText: +1 hint", shown);
 		Assert.Contains("m_HintCountText: 4", shown);
 		Assert.DoesNotContain("m_TimeText", shown);
-		host.Run("tap BtnWatchAd", "wait 1");
+		host.Run("tap BtnWatchAd", "wait 3");
 		Assert.True(AY_Data.GetBool("dailyrecorder", "Daily2AdWatched", false));
 		Assert.Contains("m_TimeText: Next puzzle in", host.Run("show"));
 		Assert.Contains("BtnWatchAd is hidden", host.Run("tap BtnWatchAd"));

@@ -90,6 +90,9 @@ public class EffectTests
 			var paint = new GameObject("Paint", typeof(PaintAnim));
 			paint.transform.SetParent(canvas.transform);
 			paint.GetComponent<PaintAnim>().Play("enter");
+			// A later transition replaces the columns.
+			paint.GetComponent<PaintAnim>().Play("enterFromPlay");
+			EngineHost.Run(0.1f);
 			Assert.Equal(columns, paint.transform.childCount);
 		}
 	}

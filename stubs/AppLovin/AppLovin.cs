@@ -28,14 +28,14 @@ public static class AppLovin
 		AY_Later.After(1f, () => Send("HIDDENINTER"));
 	}
 
-	// The video is watched to the end: its events come within the listener's half-second window.
+	// The video plays two seconds and is watched to the end.
 	public static void ShowRewardedInterstitial()
 	{
 		if (!s_Rewarded) return;
 		s_Rewarded = false;
 		Debug.Log("[ads] reward video shown");
 		Send("DISPLAYEDREWARDED");
-		AY_Later.After(0.2f, () =>
+		AY_Later.After(2f, () =>
 		{
 			Send("VIDEOSTOPPED");
 			Send("REWARDAPPROVEDINFO|1|reward");

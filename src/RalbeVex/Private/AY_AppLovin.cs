@@ -52,8 +52,9 @@ namespace RalbeVex.Private {
             IEnumerator OnAppLovinEventCompleteE()
             {
                 waitingForEvent = true;
-                // Only events arriving within half a second of the display event are collected.
+                // Events are collected until the ad is hidden and for half a second after it.
                 // Later events are dropped until the next display event starts a new window.
+                while (!eventList.Contains(EVENT_HIDDEN_REWARDED)) yield return null;
                 yield return new WaitForSeconds(0.5f);
 
                 // 0 means the reward was earned. That needs both a stopped video and a hidden ad,
@@ -82,13 +83,14 @@ namespace RalbeVex.Private {
                     if (item.Contains(EVENT_REWARD_APPROVED_INFO))
                     {
                         // "REWARDAPPROVEDINFO|10|coins" gives Amount 10 and Type "coins". Only the
-                        // first usable entry counts, and null means none was found. double.Parse
+                        // first usable entry counts, and null means none was found. The amount is
+                        // read with a dot for decimals whatever the device's locale; double.Parse
                         // throws on a malformed amount.
                         char sep = '|';
                         string[] strArr = item.Split(sep);
                         if (strArr.Length >= 3)
                         {
-                            double amount = double.Parse(strArr[1]);
+                            double amount = double.Parse(strArr[1], System.Globalization.CultureInfo.InvariantCulture);
                             string type = strArr[2];
                             ret = new AdsReward();
                             ret.Amount = amount;
@@ -120,9 +122,10 @@ namespace RalbeVex.Private {
             {
                 Debug.LogFormat("onAppLovinEventReceived: {0}", adsEvent);
                 this.AddAppLovinEventAndroid(adsEvent);
-                if (adsEvent.Contains(EVENT_DISPLAYED_INTER))
+                if (adsEvent.Contains(EVENT_HIDDEN_INTER))
                 {
-                    // This undoes the PauseGame done in ShowInterstitial and queues the next ad.
+                    // Once the ad is hidden, this undoes the PauseGame done in ShowInterstitial and
+                    // queues the next ad.
                     AY_AdsUtils.ResumeGame();
                     AppLovin.PreloadInterstitial();
                 }
