@@ -49,7 +49,7 @@ public class ScoreIncAnim : MonoBehaviour,IAY_AnimClip {
 	void Start()
 	{
 		// SelectedMainLevel counts from 1 and packs from 0, hence mainLev-1.
-		int lv = GameApp.player.SelectedLevel;//子关卡
+		int lv = GameApp.player.SelectedSubLevel;//子关卡
 		int mainLev = GameApp.player.SelectedMainLevel;//主关卡
 		levelCount = GameApp.levelMgr.packs[mainLev-1].levelCount;//主关卡当前size
 		// With 10 levels and lv 5 this is 3 % 10 * 0.1 = 0.3, and "increase" then fills to 0.4. Adding

@@ -52,11 +52,12 @@ public class EffectTests
 	public void WinRingFillsByOneLevelsShareEachWin()
 	{
 		if (TestGame.Isolate(this)) return;
-		var host = TestGame.Start();
-		host.Run("tap BtnMainLevel", "tap 0", "tap 0", "back", "swipe 0,1 0,0 1,1 1,0", "wait 1");
-		Assert.Equal(0.25f, Find("WinSubLevelDialog", "RingFront").GetComponent<Image>().fillAmount, 3);
-		host.Run("tap BtnContinue", "wait 1", "swipe 1,0 1,1 0,1 0,0", "wait 1");
-		Assert.Equal(0.5f, Find("WinSubLevelDialog", "RingFront").GetComponent<Image>().fillAmount, 3);
+		// Levels 7 and 8 end the four levels of the second pack, before a pack of three.
+		var host = TestGame.Start(PlayTests.DataAt(7));
+		host.Run("tap BtnMainLevel", "tap 1", "tap 3", "swipe 0,0 1,0 2,1 2,0", "swipe 2,1 2,2 1,2 0,2 1,1", "wait 1");
+		Assert.Equal(0.75f, Find("WinSubLevelDialog", "RingFront").GetComponent<Image>().fillAmount, 3);
+		host.Run("tap BtnContinue", "wait 1", "swipe 2,0 2,1 2,2 1,2 0,2", "swipe 1,1 1,0 2,0 2,1", "wait 1");
+		Assert.Equal(1f, Find("WinSubLevelDialog", "RingFront").GetComponent<Image>().fillAmount, 3);
 	}
 
 	[Fact]
