@@ -179,7 +179,7 @@ public class GameHost
 				{
 					sb.Append("  map " + r + ": ");
 					for (int c = 0; c < size; c++)
-						sb.Append(play.coreController.GetChar(r, c) == ' ' ? '.' : play.coreController.GetChar(r, c)).Append(' ');
+						sb.Append(play.coreController.GetChar(r, c) == LevelInfo.NULL_CHAR ? '.' : play.coreController.GetChar(r, c)).Append(' ');
 					sb.AppendLine();
 				}
 				sb.AppendLine("  answers: " + string.Join("  ", play.coreController.GetAnswerSlots()));

@@ -15,9 +15,9 @@ public class CharBlock : MonoBehaviour, IPointerDownHandler, IPointerEnterHandle
 	void Awake()
 	{
 		image = gameObject.AddComponent<Image>();
-		var t = new GameObject("Letter");
-		t.transform.SetParent(transform, false);
-		text = t.AddComponent<Text>();
+		var letter = new GameObject("Letter");
+		letter.transform.SetParent(transform, false);
+		text = letter.AddComponent<Text>();
 	}
 
 	public void Set(char c, bool pressed, int fontSize)
@@ -25,7 +25,7 @@ public class CharBlock : MonoBehaviour, IPointerDownHandler, IPointerEnterHandle
 		text.text = c.ToString();
 		text.fontSize = fontSize;
 		image.color = pressed ? PressedColor : Color.white;
-		gameObject.SetActive(c != ' ');
+		gameObject.SetActive(c != LevelInfo.NULL_CHAR);
 	}
 
 	// As the screen's touches would: none while a dialog covers it or its input is blocked.

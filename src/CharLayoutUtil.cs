@@ -6,13 +6,13 @@ public static class CharLayoutUtil {
 	public const float COS_30 = 0.8660254f;
 
 	// refAxis 1: the width fills bounds.x; 2: the height fills bounds.y. Cells are square.
-	public static Vector2 CalcQuareCellSize(int refAxis, Vector2 mapSize, Vector2 bounds, Vector2 spacing) {
+	public static Vector2 CalcSquareCellSize(int refAxis, Vector2 mapSize, Vector2 bounds, Vector2 spacing) {
 		float s = refAxis == 1 ? (bounds.x - (mapSize.x - 1) * spacing.x) / mapSize.x
 			: (bounds.y - (mapSize.y - 1) * spacing.y) / mapSize.y;
 		return new Vector2(s, s);
 	}
 
-	public static Vector2 CalcHeneycombCellSize(int refAxis, Vector2 mapSize, Vector2 bounds, Vector2 spacing) {
+	public static Vector2 CalcHoneycombCellSize(int refAxis, Vector2 mapSize, Vector2 bounds, Vector2 spacing) {
 		float w;
 		if (refAxis == 1) {
 			w = (bounds.x - (mapSize.x - 1) * 0.75f * spacing.x / COS_30) / ((mapSize.x - 1) * 0.75f + 1);

@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.UI;
 
 // The letter board of a level: the map, the swipes, the answer slots, hints and the solution.
-// Cells are indexed row-major (row * mapSize + col); ' ' is an empty cell.
+// Cells are indexed row-major (row * mapSize + col); LevelInfo.NULL_CHAR is an empty cell.
 public class CoreController : MonoBehaviour {
 	public interface IParamSegment {
 		string mapSize { get; }
@@ -105,7 +105,7 @@ public class CoreController : MonoBehaviour {
 		startMap = new char[n, n];
 		for (int i = 0; i < n * n; i++) {
 			char c = levelInfo.queue[i];
-			startMap[i / n, i % n] = IsEmpty(c) ? ' ' : c;
+			startMap[i / n, i % n] = IsEmpty(c) ? LevelInfo.NULL_CHAR : c;
 		}
 		map = (char[,])startMap.Clone();
 		found = new bool[words.Length];
@@ -137,8 +137,8 @@ public class CoreController : MonoBehaviour {
 		bool honey = levelInfo.arrayType == CharArrayType.Honeycomb;
 		float aspect = honey ? CharLayoutUtil.CalcHoneycombAspectRatio(real, new Vector2(0.05f, 0.05f)) : real.x / real.y;
 		int axis = aspect > m_Bounds.x / m_Bounds.y ? 1 : 2;
-		Vector2 cell = honey ? CharLayoutUtil.CalcHeneycombCellSize(axis, real, m_Bounds, m_Spacing)
-			: CharLayoutUtil.CalcQuareCellSize(axis, real, m_Bounds, m_Spacing);
+		Vector2 cell = honey ? CharLayoutUtil.CalcHoneycombCellSize(axis, real, m_Bounds, m_Spacing)
+			: CharLayoutUtil.CalcSquareCellSize(axis, real, m_Bounds, m_Spacing);
 		fontSize = (int)(cell.y * 0.6f);
 		var rects = new RectTransform[n * n];
 		blocks = new CharBlock[n * n];
@@ -190,7 +190,7 @@ public class CoreController : MonoBehaviour {
 
 	public char GetChar(int row, int col)
 	{
-		return map == null ? ' ' : map[row, col];
+		return map == null ? LevelInfo.NULL_CHAR : map[row, col];
 	}
 
 	public GameObject GetCharBlock(int row, int col)
@@ -253,7 +253,7 @@ public class CoreController : MonoBehaviour {
 
 	internal void OnBlockDown(int i)
 	{
-		if (!acceptsInput || map[i / n, i % n] == ' ') {
+		if (!acceptsInput || map[i / n, i % n] == LevelInfo.NULL_CHAR) {
 			return;
 		}
 		StopPlay();
@@ -263,7 +263,7 @@ public class CoreController : MonoBehaviour {
 
 	internal void OnBlockEnter(int i)
 	{
-		if (!pressing || !acceptsInput || map[i / n, i % n] == ' ' || i == path[path.Count - 1]) {
+		if (!pressing || !acceptsInput || map[i / n, i % n] == LevelInfo.NULL_CHAR || i == path[path.Count - 1]) {
 			return;
 		}
 		var cells = new List<int>(path);
@@ -337,13 +337,13 @@ public class CoreController : MonoBehaviour {
 	void Take(char[,] m, int[] cells)
 	{
 		foreach (int c in cells) {
-			m[c / n, c % n] = ' ';
+			m[c / n, c % n] = LevelInfo.NULL_CHAR;
 		}
 		for (int c = 0; c < n; c++) {
 			for (int r = n - 1, w = n - 1; r >= 0; r--) {
 				char ch = m[r, c];
-				if (ch != ' ') {
-					m[r, c] = ' ';
+				if (ch != LevelInfo.NULL_CHAR) {
+					m[r, c] = LevelInfo.NULL_CHAR;
 					m[w--, c] = ch;
 				}
 			}

@@ -34,7 +34,7 @@ public class FinishDailyDialog : AY_DialogView
     /// the next tick.
     /// </summary>
     private float dailySurplusTime = -1f;
-    bool isAdWatchedAllReady;
+    bool isAdWatchedAlready;
     private string[] Titles;
     private string timeShow;
     private string AdWatched = "AdWatched";
@@ -122,8 +122,7 @@ public class FinishDailyDialog : AY_DialogView
 
     private int GetAdRewardHintCount() {
         JSONNode node = AY_AdsUtils.GetRewardAdData();
-        int count = node["item_count"].AsInt;
-        return count;
+        return node["item_count"].AsInt;
     }
 
     /// <summary>
@@ -136,7 +135,7 @@ public class FinishDailyDialog : AY_DialogView
 
         int dp_ad = AY_Data.GetInt("appparams", "dp_ad", ParamsUtils.GetDefault<int>("dp_ad"));
         int dp_ad_btn = AY_Data.GetInt("appparams", "dp_ad_btn", ParamsUtils.GetDefault<int>("dp_ad_btn"));
-        isAdWatchedAllReady = IsDailyAdWatched();
+        isAdWatchedAlready = IsDailyAdWatched();
         UpdateCountDownText();
         if (dp_ad == 0)
         {
@@ -151,7 +150,7 @@ public class FinishDailyDialog : AY_DialogView
             {
                 // The ad button appears only when dp_ad is 0, no ad was recorded for this daily
                 // level, the player is at or past the top reached level, and dp_ad_btn is 1.
-                if (!isAdWatchedAllReady && GameApp.levelMgr.CurrentDailyLevel >= GameApp.player.DailyTopReachedLevel && dp_ad_btn == 1)
+                if (!isAdWatchedAlready && GameApp.levelMgr.CurrentDailyLevel >= GameApp.player.DailyTopReachedLevel && dp_ad_btn == 1)
                 {
                     m_PromptText.text = AY_Localization.GetViewText("FinishDailyDialog", "DailyFinished2A");
                     m_TimeText.gameObject.SetActive(false);
@@ -208,8 +207,7 @@ public class FinishDailyDialog : AY_DialogView
     private bool IsDailyAdWatched()
     {
         string key = "Daily" + GameApp.levelMgr.CurrentDailyLevel + AdWatched;
-        bool result = AY_Data.GetBool("dailyrecorder", key, false);
-        return result;
+        return AY_Data.GetBool("dailyrecorder", key, false);
     }
 
     private void UpdateCountDownText()
@@ -233,11 +231,11 @@ public class FinishDailyDialog : AY_DialogView
         if (time < 0) return "00:00:00";
         string temp = string.Empty;
         // Hours wrap at 24, e.g. 3725.4 s gives "01:02:05".
-        int hour = Mathf.FloorToInt((float)((time / 60 / 60) % 24));
+        int hour = Mathf.FloorToInt((time / 60 / 60) % 24);
         temp += hour.ToString().PadLeft(2, '0');
-        int minute = Mathf.FloorToInt((float)((time / 60) % 60));
+        int minute = Mathf.FloorToInt((time / 60) % 60);
         temp += ":" + minute.ToString().PadLeft(2, '0');
-        int second = Mathf.FloorToInt((float)(time % 60));
+        int second = Mathf.FloorToInt(time % 60);
         temp += ":" + second.ToString().PadLeft(2, '0');
         return temp;
     }

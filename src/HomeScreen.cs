@@ -64,10 +64,10 @@ public class HomeScreen : AY_ScreenView
       AY_Data.SetBool("apprecorder", "VersionRun" + v, true);
       GameApp.player.TryFixProcess(); // Fix player process when user quit in process abnormally.
 
-      int _oldVer = AY_RalbeVex.GetVersionBeforeUpdate();
+      int oldVer = AY_RalbeVex.GetVersionBeforeUpdate();
       // Only a change in the tens digit counts as a new version for the dialog, e.g. 512 to 519
       // stays at 51 and shows nothing, while 519 to 520 goes from 51 to 52 and shows it.
-      if (Mathf.FloorToInt((float) v/10) > Mathf.FloorToInt((float) _oldVer/10))
+      if (Mathf.FloorToInt((float) v/10) > Mathf.FloorToInt((float) oldVer/10))
         GameApp.Instance.StartCoroutine(ShowNewVersionDialog());
     }
 

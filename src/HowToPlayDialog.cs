@@ -31,8 +31,8 @@ public class HowToPlayDialog : AY_DialogView {
         if (m_PreloadStreamAsset)
         {
             var loaders = GetComponentsInChildren<StreamTextureLoader>(true);
-            foreach(var i in loaders) {
-                i.Load();
+            foreach(var loader in loaders) {
+                loader.Load();
             }
         }
     }
@@ -58,15 +58,15 @@ public class HowToPlayDialog : AY_DialogView {
     }
 
     /// <summary>
-    /// t must be "prev" or "next"; any other value changes no page but still refreshes the arrows.
+    /// direction must be "prev" or "next"; any other value changes no page but still refreshes the arrows.
     /// </summary>
-    private void OnArrowBtnClick(string t)
+    private void OnArrowBtnClick(string direction)
     {
-        if (t == "prev")
+        if (direction == "prev")
         {
             scroller.DoChange(scroller.GetCurrIndex() - 1);
         }
-        else if (t == "next")
+        else if (direction == "next")
         {
             scroller.DoChange(scroller.GetCurrIndex() + 1);
         }

@@ -48,23 +48,22 @@ public class InviteDialog : AY_DialogView
         AY_ViewManager.main.SetEnable();
         AY_ViewManager.SetLoadingHud(false, 8f, false);
 
-        FBFriend[] temp = AY_Facebook.fbInvitableFriends.Values.ToArray();
+        FBFriend[] friends = AY_Facebook.fbInvitableFriends.Values.ToArray();
         // The test flag forces an empty list to show the no-invitable-friends text.
-        if (GameApp.player._non_invitable_friends_test) temp = new FBFriend[0];
+        if (GameApp.player._non_invitable_friends_test) friends = new FBFriend[0];
 
-        if (temp.Length < 1) m_NonInvitableText.gameObject.SetActive(true);
+        if (friends.Length < 1) m_NonInvitableText.gameObject.SetActive(true);
         else m_NonInvitableText.gameObject.SetActive(false);
 
-        U_InvitePrefab prefab = null;
-        int length = temp.Length;
+        int length = friends.Length;
         for (int i = 0; i < length; ++i)
         {
-            prefab = Instantiate(InvitePrefab).GetComponent<U_InvitePrefab>();
+            U_InvitePrefab prefab = Instantiate(InvitePrefab).GetComponent<U_InvitePrefab>();
             U_InvitePrefab.Init(prefab);
             prefab.transform.SetParent(InvitePool, true);
             prefab.transform.localScale = Vector3.one;
 
-            U_InvitePrefab.Update(prefab, temp[i]);
+            U_InvitePrefab.Update(prefab, friends[i]);
             AllInvitePrefabs.Add(prefab);
         }
 

@@ -55,7 +55,7 @@ public class LeaderBoardScreen : AY_ScreenView
     AY_Api.GetNewLeaderBoards("Level", UpdateLBPool, true, level);
   }
 
-  public void UpdateLBPool(List<FBFriend> ret)
+  public void UpdateLBPool(List<FBFriend> friends)
   {
     AY_ViewManager.main.SetEnable();
     AY_ViewManager.SetLoadingHud(false, 8);
@@ -63,19 +63,16 @@ public class LeaderBoardScreen : AY_ScreenView
     //just to recreate list.
     if (viewManager.GetCurrScreen() == this)
     {
-      RectTransform rect = LBPool.gameObject.GetComponent<RectTransform>();
-
       // Shows at most 50 entries, ranked from 1.
-      int count = ret.Count > 50 ? 50 : ret.Count;
+      int count = friends.Count > 50 ? 50 : friends.Count;
       for (int i = 0; i < count; i++)
       {
-        U_LBPrefab info = null;
-        info = Instantiate(LBPrefab).GetComponent<U_LBPrefab>();
+        U_LBPrefab info = Instantiate(LBPrefab).GetComponent<U_LBPrefab>();
         info.transform.SetParent(LBPool, true);
         info.transform.localScale = Vector3.one;
 
         AllLBs.Add(info);
-        U_LBPrefab.Update(info, ret[i], i + 1);
+        U_LBPrefab.Update(info, friends[i], i + 1);
       }
     }
   }

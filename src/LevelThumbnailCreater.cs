@@ -215,7 +215,7 @@ public class LevelThumbnailCreater : MonoBehaviour {
             } else {
                 // Uncached requests add no entry, so repeated uncached calls each queue their own
                 // capture.
-                GetThumnailItem(levelInfo.queue).callback += callback;
+                GetThumbnailItem(levelInfo.queue).callback += callback;
             }
             return;
         }
@@ -233,7 +233,7 @@ public class LevelThumbnailCreater : MonoBehaviour {
 		}
 	}
 
-    ThumbnailItem GetThumnailItem(string queue) {
+    ThumbnailItem GetThumbnailItem(string queue) {
         ThumbnailItem thumbItem = null;
         for (int i = 0; i < thumbnailQueue.Count; i++) {
             if (thumbnailQueue[i].levelInfo.queue == queue) {
@@ -299,9 +299,9 @@ public class LevelThumbnailCreater : MonoBehaviour {
         var segment = GetArrayLayoutSegment(levelInfo.arrayType, realMapSize, arrLayout.refAxis);
         style.currSegment = GetCharBlockStyleSegment(blockType, realMapSize, arrLayout.refAxis);
         if (levelInfo.arrayType == CharArrayType.Honeycomb) {
-            arrLayout.cellSize = CharLayoutUtil.CalcHeneycombCellSize(arrLayout.refAxis, new Vector2(maxSize, maxSize), arrLayout.bounds, segment.spacing);
+            arrLayout.cellSize = CharLayoutUtil.CalcHoneycombCellSize(arrLayout.refAxis, new Vector2(maxSize, maxSize), arrLayout.bounds, segment.spacing);
         } else {
-            arrLayout.cellSize = CharLayoutUtil.CalcQuareCellSize(arrLayout.refAxis, new Vector2(maxSize, maxSize), arrLayout.bounds, segment.spacing);
+            arrLayout.cellSize = CharLayoutUtil.CalcSquareCellSize(arrLayout.refAxis, new Vector2(maxSize, maxSize), arrLayout.bounds, segment.spacing);
         }
 
         // 生成每个方块

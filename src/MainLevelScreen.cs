@@ -102,42 +102,42 @@ public class MainLevelScreen : AY_ScreenView
   void InitGridView()
   {
     // show levels from start to last updated one.
-    PackInfo[] _PackInfo = GameApp.levelMgr.packs;
-    for (int i = 0; i < _PackInfo.Length; i++)
+    PackInfo[] packs = GameApp.levelMgr.packs;
+    for (int i = 0; i < packs.Length; i++)
     {
       int nextId = i + 1;
-      var _Caption = AY_Localization.GetViewText("MainLevelScreen", "MainLevelItemDesc");
+      var caption = AY_Localization.GetViewText("MainLevelScreen", "MainLevelItemDesc");
       if (m_DescContent == DescContent.SizeAndCount)
-        _Caption = string.Format(_Caption, _PackInfo[i].size.x, _PackInfo[i].size.y, _PackInfo[i].levelCount);
+        caption = string.Format(caption, packs[i].size.x, packs[i].size.y, packs[i].levelCount);
       else
-        _Caption = string.Format(_Caption, _PackInfo[i].size.x, _PackInfo[i].size.y, _PackInfo[i].score);
+        caption = string.Format(caption, packs[i].size.x, packs[i].size.y, packs[i].score);
 
-      var _Extra = new Hashtable();
-      _Extra["pack"] = _PackInfo[i];
+      var extra = new Hashtable();
+      extra["pack"] = packs[i];
       // When the player is past the final level, the last pack and any pack at or beyond packCount
       // shows as fully complete.
       if (nextId >= levelMgr.packCount && player.TopLevel > levelMgr.levelCount)
       {
-        _Extra["progressState"] = 2;
-        _Extra["progress"] = _PackInfo[i].levelCount + "/" + _PackInfo[i].levelCount;
+        extra["progressState"] = 2;
+        extra["progress"] = packs[i].levelCount + "/" + packs[i].levelCount;
       }
       else if (nextId < player.TopMainLevel)
       {
-        _Extra["progressState"] = 2;
-        _Extra["progress"] = _PackInfo[i].levelCount + "/" + _PackInfo[i].levelCount;
+        extra["progressState"] = 2;
+        extra["progress"] = packs[i].levelCount + "/" + packs[i].levelCount;
       }
       else if (nextId > player.TopMainLevel)
       {
-        _Extra["progressState"] = 0;
-        _Extra["progress"] = "0/" + _PackInfo[i].levelCount;
+        extra["progressState"] = 0;
+        extra["progress"] = "0/" + packs[i].levelCount;
       }
       else
       {
-        _Extra["progressState"] = 1;
-        _Extra["progress"] = (player.TopSubLevel) + "/" + _PackInfo[i].levelCount;
+        extra["progressState"] = 1;
+        extra["progress"] = (player.TopSubLevel) + "/" + packs[i].levelCount;
       }
       // A pack is unlocked only up to TopMainLevel; packs without a matching icon get none.
-      m_GridView.AddItem(_PackInfo[i].title, (Icons.Length > i) ? Icons[i] : null, _Caption, (i + 1 <= player.TopMainLevel), _Extra);
+      m_GridView.AddItem(packs[i].title, (Icons.Length > i) ? Icons[i] : null, caption, (i + 1 <= player.TopMainLevel), extra);
     }
 
     // add next item: Comming soon

@@ -117,14 +117,14 @@ public class MoreHintDialog: AY_DialogView
 
     void UpdateTWShareBtn()
     {
-        bool m_NoTwitterShare = GameApp.player.GetMeData<bool>("apprecorder", "TwitterShare", false);
-        SetTWShareBtnEnable(!m_NoTwitterShare);
+        bool twitterShared = GameApp.player.GetMeData<bool>("apprecorder", "TwitterShare", false);
+        SetTWShareBtnEnable(!twitterShared);
     }
 
     void UpdateFBShareBtn()
     {
-        bool m_NoFBShare = GameApp.player.GetMeData<bool>("apprecorder", "FBShare", false);
-        SetFBShareBtnEnable(!m_NoFBShare);
+        bool fbShared = GameApp.player.GetMeData<bool>("apprecorder", "FBShare", false);
+        SetFBShareBtnEnable(!fbShared);
     }
 
     void UpdateView()

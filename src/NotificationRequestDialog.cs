@@ -36,8 +36,8 @@ public class NotificationRequestDialog : AYUI.UIFrame.AY_DialogView
 			AY_Notification.RegisterLocal(null);
 			// Re-reads the reward value so the amount granted matches current config when the
 			// delay ends.
-			int hint1 = AY_Data.GetInt("appparams", "nt_gift_hint", ParamsUtils.GetDefault<int>("nt_gift_hint"));
-			HintMgr.IncreaseHint(hint1,3,hint1+"_0", 1);
+			int hintCount = AY_Data.GetInt("appparams", "nt_gift_hint", ParamsUtils.GetDefault<int>("nt_gift_hint"));
+			HintMgr.IncreaseHint(hintCount,3,hintCount+"_0", 1);
 		});
     }
 }

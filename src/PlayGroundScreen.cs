@@ -1307,12 +1307,12 @@ public class PlayGroundScreen : PlayScreenBase {
 			int packIdx = levelMgr.ConvertToPack(player.SelectedLevel);
 			// ConvertToPack is treated as returning a 1-based pack number, hence the -1 when
 			// indexing packs.
-			int y1 = (int)levelMgr.packs[packIdx - 1].size.x;
+			int currSize = (int)levelMgr.packs[packIdx - 1].size.x;
 			packIdx = levelMgr.ConvertToPack(player.SelectedLevel - 1);
-			int y2 = (int)levelMgr.packs[packIdx - 1].size.x;
+			int prevSize = (int)levelMgr.packs[packIdx - 1].size.x;
 			// The prompt fires only when the pack width goes from x on the previous level to y on
 			// this one.
-			if (y2 == x && y1 == y)
+			if (prevSize == x && currSize == y)
 			{
 				viewManager.PopupDialogByDef("SizeMentionDialog");
 				return true;

@@ -14,7 +14,7 @@ public class SizeAnim : MonoBehaviour,IAY_AnimClip {
 	/// <summary>
 	/// The tweened value becomes the height; the width stays as it was.
 	/// </summary>
-	void OnWidthUpdate(float v)
+	void OnHeightUpdate(float v)
 	{
 		(transform as RectTransform).sizeDelta = new Vector2(origSize.x, v);
 	}
@@ -23,11 +23,11 @@ public class SizeAnim : MonoBehaviour,IAY_AnimClip {
 	{
 		switch (animName) {
 		case "enter":
-			AY_Tween.ValueTo(gameObject, AY_Tween.Hash("time", 0.6f, "from", 1, "to", origSize.y, "onupdate", "OnWidthUpdate"));
+			AY_Tween.ValueTo(gameObject, AY_Tween.Hash("time", 0.6f, "from", 1, "to", origSize.y, "onupdate", "OnHeightUpdate"));
 			break;
 			
 		case "exit":
-			AY_Tween.ValueTo(gameObject, AY_Tween.Hash("time", 0.3f, "from", origSize.y, "to", 1, "onupdate", "OnWidthUpdate"));
+			AY_Tween.ValueTo(gameObject, AY_Tween.Hash("time", 0.3f, "from", origSize.y, "to", 1, "onupdate", "OnHeightUpdate"));
 			break;
 		}
 	}

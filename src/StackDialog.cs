@@ -60,15 +60,15 @@ public class StackDialog : AY_DialogView
     }
 
     /// <summary>
-    /// t must be "prev" or "next"; any other value only refreshes the arrows.
+    /// direction must be "prev" or "next"; any other value only refreshes the arrows.
     /// </summary>
-    void OnArrowBtnClick(string t)
+    void OnArrowBtnClick(string direction)
     {
-        if (t == "prev")
+        if (direction == "prev")
         {
             scroller.DoChange(scroller.GetCurrIndex() - 1);
         }
-        else if (t == "next")
+        else if (direction == "next")
         {
             scroller.DoChange(scroller.GetCurrIndex() + 1);
         }

@@ -42,7 +42,7 @@ public class AY_AdMob {
     }
 
     private static string mAdRewardBasedVideoUnitId = null;
-    private static string adAdRewardBasedVideoUnitId{
+    private static string adRewardBasedVideoUnitId{
         get{
             if(mAdRewardBasedVideoUnitId == null){
                 mAdRewardBasedVideoUnitId = AY_Data.GetString("appparams", "ad_admob_video_id", string.Empty);
@@ -60,7 +60,7 @@ public class AY_AdMob {
     private static bool interstitialLoading = false;
     private static bool isInterstitialShow = false;
     private static float lastInterstitialRequestTime;
-    private static int intersitialRequestTimeout = 120; //sec
+    private static int interstitialRequestTimeout = 120; //sec
     private static JSONNode interstitialAdData;
     private static RewardBasedVideoAd rewardBasedVideo;
     private static Dictionary<string, bool> adBannerControlSource;
@@ -294,7 +294,7 @@ public class AY_AdMob {
     private static void RequestInterstitial(){
         // A request is skipped while a load is pending and less than 120 seconds old. After that a
         // stalled load is dropped and replaced.
-        if(interstitialLoading && (Time.time - lastInterstitialRequestTime) < intersitialRequestTimeout){
+        if(interstitialLoading && (Time.time - lastInterstitialRequestTime) < interstitialRequestTimeout){
             AY_DebugForAY.LogWarning("ads", "AY_AdMob RequestInterstitial load busying!");
             return;
         }
@@ -375,7 +375,7 @@ public class AY_AdMob {
 
 #region rewardVideo
     private static void RequestRewardBasedVideo(){
-        rewardBasedVideo.LoadAd(createAdRequest(), adAdRewardBasedVideoUnitId);
+        rewardBasedVideo.LoadAd(createAdRequest(), adRewardBasedVideoUnitId);
     }
 
     private static void ShowRewardBasedVideo(){

@@ -60,9 +60,8 @@ namespace RalbeVex.Private
             if(UnityEngine.Application.platform != UnityEngine.RuntimePlatform.OSXEditor && UnityEngine.Application.platform != UnityEngine.RuntimePlatform.WindowsEditor)
             {
                 UnityEngine.AndroidJavaObject activity = AY_Android.GetCurrentActivity();
-                UnityEngine.AndroidJavaObject PlayerPrefs = activity.Call<UnityEngine.AndroidJavaObject>("getSharedPreferences", "FBAdPrefs", 0);
-                string index = PlayerPrefs.Call<string>("getString", "deviceIdHash", string.Empty);
-                return index;
+                UnityEngine.AndroidJavaObject preferences = activity.Call<UnityEngine.AndroidJavaObject>("getSharedPreferences", "FBAdPrefs", 0);
+                return preferences.Call<string>("getString", "deviceIdHash", string.Empty);
             }
             else
             {
